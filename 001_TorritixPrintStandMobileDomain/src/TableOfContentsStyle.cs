@@ -1,0 +1,47 @@
+namespace Torritix.PrintStand.Mobile.Domain
+{
+	/// <summary>
+	/// Colours for the table of contents, built lazily from the current theme and rebuilt after
+	/// each theme change.
+	/// </summary>
+	public sealed class TableOfContentsStyle
+	{
+		private static TableOfContentsStyle @default;
+
+		static TableOfContentsStyle()
+		{
+			ValvoLin.Utilities.Services.ApplicationThemeColors.OnThemeChanged += (s,a) => {
+				@default = null;
+			};
+		}
+
+		public static TableOfContentsStyle Default
+		{
+			get{
+				if(@default == null)
+				{
+					@default = new TableOfContentsStyle(){
+						BackgroundColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C8,
+						TextColorColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C13,
+
+						SelectedBackgroundColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C1,
+						SelectedTextColorColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C10,
+
+						GridLineColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C13,
+					};
+				}
+
+				return @default;
+			}
+
+		}
+
+		public string BackgroundColor { get; set; }
+		public string TextColorColor { get; set; }
+
+		public string SelectedBackgroundColor { get; set; }
+		public string SelectedTextColorColor { get; set; }
+
+		public string GridLineColor { get; set; }
+	}
+}

@@ -1,0 +1,26 @@
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using Android.Support.V4.App;
+using Android.Support.V7.Widget;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using Torritix.PrintStand.Mobile.Domain;
+using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils;
+using Torritix.PrintStand.Mobile.Services.Utils;
+using Torritix.PrintStand.Mobile.ViewModels;
+
+namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Adapters
+{
+	/// <summary>
+	/// The numeric values are size factors and are not contiguous, so do not renumber them.
+	/// </summary>
+	public enum ThumbnailsImageSizeType
+	{
+		Small = 1,
+		Large = 3,
+		ExtraLarge = 4
+	}
+}

@@ -1,0 +1,10 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+{
+}

@@ -1,0 +1,12 @@
+using Android.App;
+using Android.Content;
+using Android.Gms.Gcm;
+using Android.Graphics;
+using Android.OS;
+using Android.Util;
+using Android.Widget;
+using Torritix.PrintStand.Mobile.Services.Utils;
+using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+{
+}

@@ -1,0 +1,9 @@
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+{
+}
