@@ -80,7 +80,7 @@ namespace Torritix.PrintStand.Mobile.Domain
 			HandleRoute = handle;
 		}
 		
-		public virtual void SendHandle(NavigationType navType, MWNavItem item, object context = null)
+		public virtual void SendHandle(NavigationType navType, MWNavItem item = null, object context = null)
 		{
 			if (HandleRoute != null)
 				HandleRoute(navType, item);
@@ -94,7 +94,7 @@ namespace Torritix.PrintStand.Mobile.Domain
 		{
 			IScreenlessEnabled screenlessModel = sender as IScreenlessEnabled;
 
-			if (args.Status == EventStatus.Success)
+			if (args.Status == CompletionStatus.Success)
 			{
 				await this.RefreshCurrentViewModelAsync();
 				await this.RefreshViewModelsInBackstackAsync();

@@ -13,15 +13,15 @@ namespace Torritix.PrintStand.Mobile.Domain
 			get{
 				if(@default == null){
 					@default = new OptionsMenuStyle(){
-						BackgroundColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C8,
-						TextColorColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C12,
+						BackgroundColor = ApplicationThemeColors.Current.C8,
+						TextColorColor = ApplicationThemeColors.Current.C12,
 
-						SelectedBackgroundColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C1,
-						SelectedTextColorColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C7,
+						SelectedBackgroundColor = ApplicationThemeColors.Current.C1,
+						SelectedTextColorColor = ApplicationThemeColors.Current.C7,
 
-						InactiveTextColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C19,
+						InactiveTextColor = ApplicationThemeColors.Current.C19,
 
-						GridLineColor =ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C6,
+						GridLineColor =ApplicationThemeColors.Current.C6,
 					};
 				}
 

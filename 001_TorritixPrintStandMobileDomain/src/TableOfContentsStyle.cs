@@ -10,7 +10,7 @@ namespace Torritix.PrintStand.Mobile.Domain
 
 		static TableOfContentsStyle()
 		{
-			ValvoLin.Utilities.Services.ApplicationThemeColors.OnThemeChanged += (s,a) => {
+			ApplicationThemeColors.OnThemeChanged += (s,a) => {
 				@default = null;
 			};
 		}
@@ -21,13 +21,13 @@ namespace Torritix.PrintStand.Mobile.Domain
 				if(@default == null)
 				{
 					@default = new TableOfContentsStyle(){
-						BackgroundColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C8,
-						TextColorColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C13,
+						BackgroundColor = ApplicationThemeColors.Current.C8,
+						TextColorColor = ApplicationThemeColors.Current.C13,
 
-						SelectedBackgroundColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C1,
-						SelectedTextColorColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C10,
+						SelectedBackgroundColor = ApplicationThemeColors.Current.C1,
+						SelectedTextColorColor = ApplicationThemeColors.Current.C10,
 
-						GridLineColor = ValvoLin.Utilities.Services.ApplicationThemeColors.Current.C13,
+						GridLineColor = ApplicationThemeColors.Current.C13,
 					};
 				}
 

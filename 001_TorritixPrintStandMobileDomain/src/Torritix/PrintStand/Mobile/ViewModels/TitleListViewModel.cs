@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using ValvoLin.Android.Threading;
 using Console = System.Console;
 
 namespace Torritix.PrintStand.Mobile.ViewModels

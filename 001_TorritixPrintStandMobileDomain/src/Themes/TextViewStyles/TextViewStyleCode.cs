@@ -1,0 +1,9 @@
+namespace Torritix.PrintStand.Mobile.Domain.Themes.TextViewStyles
+{
+	public enum TextViewStyleCode
+	{
+		LightStyle,
+		SepiaStyle,
+		DarkStyle,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Torritix.PrintStand.Mobile.Domain
+{
+	public enum TitleGridCellType
+	{
+		Small,
+		Medium,
+		Big,
+	}
+}
