@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SQLite;
 
 namespace Torritix.PrintStand.Mobile.Domain
@@ -9,6 +10,14 @@ namespace Torritix.PrintStand.Mobile.Domain
 	{
 		[PrimaryKey]
 		public int Id { get; set; }
+		public string AppIdentifier { get; set; }
 		public string Name { get; set; }
+		public string Description { get; set; }
+
+		/// <summary>
+		/// The title's issues as the catalog lists them; not stored with the title.
+		/// </summary>
+		[Ignore]
+		public List<Issue> Issues { get; set; }
 	}
 }

@@ -8,6 +8,12 @@ namespace Torritix.PrintStand.Mobile.Domain
 		public string ApplicationIdentifier { get; set; }
 		public string ApplicationTitle { get; set; }
 		public ShareUrls ShareUrls { get; set; }
+		public BrandedApp App { get; set; }
+
+		/// <summary>
+		/// The content server, ending in a slash.
+		/// </summary>
+		public string ServerUrl { get; set; }
 	}
 
 	/// <summary>
@@ -17,5 +23,10 @@ namespace Torritix.PrintStand.Mobile.Domain
 	{
 		public string ShareAppUrlFormat { get; set; }
 		public string ShareIssueUrlFormat { get; set; }
+	}
+
+	public class BrandedApp
+	{
+		public string Code { get; set; }
 	}
 }

@@ -19,6 +19,8 @@ namespace Android.Content
 
 		public virtual Context ApplicationContext => Android.App.Application.Context;
 
+		public virtual Android.Content.Res.AssetManager Assets => new Android.Content.Res.AssetManager ();
+
 		public virtual Java.IO.File FilesDir => new Java.IO.File (Path.Combine (Device.DataDir, "files"));
 
 		public virtual ISharedPreferences GetSharedPreferences (string name, FileCreationMode mode)
@@ -151,6 +153,20 @@ namespace Android.Content
 				removed.Clear ();
 				return true;
 			}
+		}
+	}
+}
+
+namespace Android.Content.Res
+{
+	/// <summary>
+	/// Reads the app's assets from the device's assets folder.
+	/// </summary>
+	public class AssetManager : Java.Lang.Object
+	{
+		public Stream Open (string fileName)
+		{
+			return File.OpenRead (Path.Combine (Device.AssetsDir, fileName));
 		}
 	}
 }

@@ -16,6 +16,11 @@ namespace StandIn
 		};
 
 		public static string DataDir { get; private set; }
+
+		/// <summary>
+		/// The app's Assets folder; by default the one built beside the app.
+		/// </summary>
+		public static string AssetsDir { get; set; } = Path.Combine (AppContext.BaseDirectory, "Assets");
 		public static bool Online { get; set; } = true;
 		public static Dictionary<string, string> Settings { get; } = new Dictionary<string, string> ();
 

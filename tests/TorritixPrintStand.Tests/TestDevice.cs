@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
+using StandIn;
 using Torritix.PrintStand.Mobile.Services;
 using Xunit;
 
@@ -13,13 +13,37 @@ namespace TorritixPrintStand.Tests
 	/// </summary>
 	static class TestDevice
 	{
+		public static readonly string SampleCatalog = Path.Combine (AppContext.BaseDirectory, "catalog");
+
 		public static string Boot (params string[] settings)
 		{
 			var dir = Path.Combine (Path.GetTempPath (), "printstand-tests", Guid.NewGuid ().ToString ("N"));
 			Directory.CreateDirectory (dir);
 			File.WriteAllLines (Path.Combine (dir, "device.properties"), settings);
-			StandIn.Device.Boot (dir, typeof (TorritixApp));
+			Device.AssetsDir = Path.Combine (AppContext.BaseDirectory, "Assets");
+			Device.Boot (dir, typeof (TorritixApp));
 			return dir;
+		}
+
+		/// <summary>
+		/// Boots the device with the app's configuration naming the given server, and makes the
+		/// app's services on its files folder.
+		/// </summary>
+		public static ServiceFactory Start (string serverUrl, params string[] settings)
+		{
+			var dir = Boot (settings);
+			var assets = Path.Combine (dir, "assets");
+			Directory.CreateDirectory (assets);
+			var config = File.ReadAllText (Path.Combine (Device.AssetsDir, ConfigurationService.AssetName));
+			File.WriteAllText (Path.Combine (assets, ConfigurationService.AssetName), config.Replace ("http://127.0.0.1:8077/", serverUrl));
+			Device.AssetsDir = assets;
+			return new ServiceFactory { FilesDir = Path.Combine (dir, "files"), Strings = new Strings () };
+		}
+
+		class Strings : IStringProvider
+		{
+			public string UPDATED => "Updated";
+			public string NO_INTERNET_CONNECTION => "No internet connection";
 		}
 	}
 }

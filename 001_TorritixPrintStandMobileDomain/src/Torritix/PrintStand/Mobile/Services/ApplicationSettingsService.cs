@@ -1,3 +1,4 @@
+using System;
 using Android.Content;
 using Android.Preferences;
 
@@ -53,6 +54,45 @@ namespace Torritix.PrintStand.Mobile.Services {
 		public void Reset() {
 			editor.Clear();
 			editor = null;
+		}
+
+		public int CurrentTitle {
+			get { return preferences.GetInt("currentTitle", 0); }
+			set { Save(e => e.PutInt("currentTitle", value)); }
+		}
+
+		public DateTime LastStartTime {
+			get { return new DateTime(preferences.GetLong("lastStartTime", 0), DateTimeKind.Utc); }
+			set { Save(e => e.PutLong("lastStartTime", value.ToUniversalTime().Ticks)); }
+		}
+
+		/// <summary>
+		/// Seconds the last start took to load the catalog.
+		/// </summary>
+		public int LastLoadingTime {
+			get { return preferences.GetInt("lastLoadingTime", 0); }
+			set { Save(e => e.PutInt("lastLoadingTime", value)); }
+		}
+
+		public string StringForKey(string key) {
+			return preferences.GetString(key, null);
+		}
+
+		public void SetString(string key, string value) {
+			Save(e => e.PutString(key, value));
+		}
+
+		public void RemoveKey(string key) {
+			Save(e => e.Remove(key));
+		}
+
+		/// <summary>
+		/// Like DownloadIssueOnWifi, these values are committed at once.
+		/// </summary>
+		private void Save(Action<ISharedPreferencesEditor> put) {
+			EnsureEditor();
+			put(editor);
+			Commit();
 		}
 
 		private void EnsureEditor() {

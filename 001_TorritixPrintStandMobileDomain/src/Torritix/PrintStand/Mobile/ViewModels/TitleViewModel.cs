@@ -1,13 +1,17 @@
+using System.IO;
+using System.Linq;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Services;
 
 namespace Torritix.PrintStand.Mobile.ViewModels
 {
 	/// <summary>
-	/// One title of the title list.
+	/// One title of the title list; its cover is its newest issue's.
 	/// </summary>
 	public class TitleViewModel : IViewModel
 	{
+		Issue lastIssue;
+
 		public TitleViewModel (IServiceFactory factory, Publication title)
 		{
 			Factory = factory;
@@ -17,5 +21,30 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 		public IServiceFactory Factory { get; private set; }
 		public Publication Title { get; private set; }
 		public string TitleName => Title.Name;
+		public string TitleDescription => Title.Description;
+
+		public Issue LastIssue => lastIssue ?? (lastIssue = Factory.Issues.ForPublication (Title.Id).FirstOrDefault ());
+
+		public string IssuesCountLabel {
+			get {
+				int count = Factory.Issues.ForPublication (Title.Id).Count;
+				return count == 1 ? "1 issue" : count + " issues";
+			}
+		}
+
+		public string LastPublishedDateLabel => LastIssue == null ? "" : "Last published " + LastIssue.PublishedDate.ToString ("d MMM yyyy");
+
+		public string CoverImagePath => Factory.Storage.GetIssueItemPath (LastIssue, IssueFileItemTypes.CoverImage, 1);
+
+		public bool IsCoverDownloaded => LastIssue != null && File.Exists (CoverImagePath);
+
+		/// <summary>
+		/// Downloads the cover; DownloadIssueThumbnailFinished tells when it is there.
+		/// </summary>
+		public void RequestCoverDownload ()
+		{
+			if (LastIssue != null)
+				Factory.CDN.DownloadIssueThumbnail (LastIssue, IssueFileItemTypes.CoverImage);
+		}
 	}
 }
