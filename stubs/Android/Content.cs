@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using StandIn;
 
@@ -18,10 +19,11 @@ namespace Android.Content
 		public const string ActivityService = "activity";
 
 		public virtual Context ApplicationContext => Android.App.Application.Context;
-
 		public virtual Android.Content.Res.AssetManager Assets => new Android.Content.Res.AssetManager ();
-
+		public virtual Android.Content.Res.Resources Resources => new Android.Content.Res.Resources ();
+		public string PackageName => Device.PackageName;
 		public virtual Java.IO.File FilesDir => new Java.IO.File (Path.Combine (Device.DataDir, "files"));
+		public string GetString (int resId) => Resources.GetString (resId);
 
 		public virtual ISharedPreferences GetSharedPreferences (string name, FileCreationMode mode)
 		{
@@ -33,9 +35,20 @@ namespace Android.Content
 			switch (name) {
 			case ConnectivityService: return new Android.Net.ConnectivityManager ();
 			case TelephonyService: return new Android.Telephony.TelephonyManager ();
+			case NotificationService: return new Android.App.NotificationManager ();
+			case ActivityService: return new Android.App.ActivityManager ();
 			}
 			return null;
 		}
+
+		public Android.Content.PM.Permission CheckSelfPermission (string permission)
+		{
+			return Device.Granted.Contains (permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
+		}
+
+		public virtual void StartActivity (Intent intent) { Device.StartActivity (this, intent, -1); }
+
+		public ComponentName StartService (Intent service) { Device.StartService (this, service); return service.Component; }
 	}
 
 	public class ContextWrapper : Context
@@ -43,6 +56,71 @@ namespace Android.Content
 		public ContextWrapper () { }
 		public ContextWrapper (Context baseContext) { BaseContext = baseContext; }
 		public Context BaseContext { get; }
+	}
+
+	public class ComponentName : Java.Lang.Object
+	{
+		public ComponentName (string packageName, string className) { PackageName = packageName; ClassName = className; }
+		public string PackageName { get; }
+		public string ClassName { get; }
+	}
+
+	/// <summary>
+	/// An intent: an activity or service class to start, or an action for something outside the
+	/// app, with its extras.
+	/// </summary>
+	public class Intent : Java.Lang.Object, Android.OS.IParcelable
+	{
+		public const string ActionSend = "android.intent.action.SEND";
+		public const string ActionSendto = "android.intent.action.SENDTO";
+		public const string ActionView = "android.intent.action.VIEW";
+		public const string ActionChooser = "android.intent.action.CHOOSER";
+		public const string ExtraEmail = "android.intent.extra.EMAIL";
+		public const string ExtraText = "android.intent.extra.TEXT";
+		public const string ExtraStream = "android.intent.extra.STREAM";
+		public const string ExtraIntent = "android.intent.extra.INTENT";
+
+		public Intent (string action) { Action = action; }
+		public Intent (string action, Android.Net.Uri uri) { Action = action; Data = uri; }
+		public Intent (Context packageContext, Type type) { Type = type; Component = new ComponentName (Device.PackageName, type.FullName); }
+
+		public Type Type { get; }
+		public ComponentName Component { get; }
+		public string Action { get; set; }
+		public Android.Net.Uri Data { get; set; }
+		public string MimeType { get; private set; }
+		public Android.OS.Bundle Extras { get; } = new Android.OS.Bundle ();
+
+		public Intent PutExtra (string name, string value) { Extras.Put (name, value); return this; }
+		public Intent PutExtra (string name, int value) { Extras.Put (name, value); return this; }
+		public Intent PutExtra (string name, bool value) { Extras.Put (name, value); return this; }
+		public Intent PutExtra (string name, string[] value) { Extras.Put (name, value); return this; }
+		public Intent PutExtra (string name, Android.OS.IParcelable value) { Extras.Put (name, value); return this; }
+		public string GetStringExtra (string name) => Extras.GetString (name);
+		public int GetIntExtra (string name, int defaultValue) => Extras.GetInt (name, defaultValue);
+		public bool GetBooleanExtra (string name, bool defaultValue) => Extras.GetBoolean (name, defaultValue);
+		public Intent SetType (string type) { MimeType = type; return this; }
+
+		public static Intent CreateChooser (Intent target, string title)
+		{
+			return new Intent (ActionChooser).PutExtra (ExtraIntent, target);
+		}
+
+		public override string ToString ()
+		{
+			return Type?.Name ?? string.Join (" ", new object [] { Action, Data, MimeType }.Where (p => p != null).Concat (Extras.KeySet ().Select (k => k + "=" + Extras.Get (k))));
+		}
+	}
+
+	public class IntentFilter : Java.Lang.Object
+	{
+		public IntentFilter (string action) { Action = action; }
+		public string Action { get; }
+	}
+
+	public abstract class BroadcastReceiver : Java.Lang.Object
+	{
+		public abstract void OnReceive (Context context, Intent intent);
 	}
 
 	public interface ISharedPreferences
@@ -159,6 +237,30 @@ namespace Android.Content
 
 namespace Android.Content.Res
 {
+	public enum Orientation { Undefined = 0, Portrait = 1, Landscape = 2 }
+
+	public class Configuration : Java.Lang.Object
+	{
+		public Orientation Orientation { get; internal set; }
+	}
+
+	/// <summary>
+	/// The app's resource values, read from Resources/values by the ids of its Resource class.
+	/// </summary>
+	public class Resources : Java.Lang.Object
+	{
+		public class NotFoundException : Exception
+		{
+			public NotFoundException (string message) : base (message) { }
+		}
+
+		public string GetString (int id) => Device.Value ("String", id);
+		public Android.Graphics.Color GetColor (int id) => Android.Graphics.Color.ParseColor (Device.Value ("Color", id));
+		public bool GetBoolean (int id) => bool.Parse (Device.Value ("Boolean", id));
+		public Configuration Configuration => new Configuration { Orientation = Device.Orientation };
+		public Android.Util.DisplayMetrics DisplayMetrics => Device.Metrics;
+	}
+
 	/// <summary>
 	/// Reads the app's assets from the device's assets folder.
 	/// </summary>
@@ -169,4 +271,11 @@ namespace Android.Content.Res
 			return File.OpenRead (Path.Combine (Device.AssetsDir, fileName));
 		}
 	}
+}
+
+namespace Android.Content.PM
+{
+	public enum Permission { Denied = -1, Granted = 0 }
+	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+	[Flags] public enum ConfigChanges { Orientation = 128, KeyboardHidden = 32, ScreenSize = 1024 }
 }

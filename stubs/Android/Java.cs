@@ -18,6 +18,9 @@ namespace Android.Runtime
 	{
 		IntPtr Handle { get; }
 	}
+
+	[AttributeUsage (AttributeTargets.All)]
+	public class PreserveAttribute : Attribute { }
 }
 
 namespace Java.Lang
@@ -29,7 +32,43 @@ namespace Java.Lang
 		public IntPtr Handle => IntPtr.Zero;
 		public void Dispose () { Dispose (true); }
 		protected virtual void Dispose (bool disposing) { }
+
+		/// <summary>
+		/// Wraps a .NET value, as Mono.Android does for values stored as Java objects.
+		/// </summary>
+		internal static Object From (object value) => value as Object ?? new Value (value);
+		public static implicit operator Object (int value) => new Value (value);
+		public static implicit operator Object (string value) => new Value (value);
+		public static explicit operator int (Object value) => (int)((Value)value).Boxed;
+		public override string ToString () => this is Value v ? Convert.ToString (v.Boxed) : base.ToString ();
+
+		class Value : Object
+		{
+			public Value (object boxed) { Boxed = boxed; }
+			public object Boxed { get; }
+			public override bool Equals (object obj) => obj is Value v && Equals (Boxed, v.Boxed);
+			public override int GetHashCode () => Boxed?.GetHashCode () ?? 0;
+		}
 	}
+
+	public static class Integer
+	{
+		public static string ToHexString (int i) => i.ToString ("x");
+	}
+
+	public class Runtime : Object
+	{
+		public static Runtime GetRuntime () => new Runtime ();
+		public long MaxMemory () => 256L * 1024 * 1024;
+		public void Gc () { GC.Collect (); }
+		public void RunFinalization () { GC.WaitForPendingFinalizers (); }
+	}
+}
+
+namespace Java.Interop
+{
+	[AttributeUsage (AttributeTargets.Method)]
+	public class ExportAttribute : Attribute { }
 }
 
 namespace Java.IO

@@ -1,11 +1,50 @@
 // Stand-in for Android.OS.Build, Android.Net connectivity, Android.Telephony and Android.Graphics.Color:
 // values come from the device's settings and its online switch.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using StandIn;
 
 namespace Android.OS
 {
+	public interface IParcelable { }
+
+	/// <summary>
+	/// Keyed values of any kind, as extras and saved state carry them.
+	/// </summary>
+	public class Bundle : Java.Lang.Object
+	{
+		readonly Dictionary<string, object> values = new Dictionary<string, object> ();
+		internal void Put (string key, object value) { values [key] = value; }
+		public void PutInt (string key, int value) { Put (key, value); }
+		public void PutBoolean (string key, bool value) { Put (key, value); }
+		public void PutString (string key, string value) { Put (key, value); }
+		public int GetInt (string key, int defaultValue = 0) => values.TryGetValue (key, out var v) && v is int i ? i : defaultValue;
+		public bool GetBoolean (string key, bool defaultValue = false) => values.TryGetValue (key, out var v) && v is bool b ? b : defaultValue;
+		public string GetString (string key) => values.TryGetValue (key, out var v) ? v as string : null;
+		public Java.Lang.Object Get (string key) => values.TryGetValue (key, out var v) ? Java.Lang.Object.From (v) : null;
+		public ICollection<string> KeySet () => values.Keys;
+	}
+
+	/// <summary>
+	/// Posts work to the UI thread.
+	/// </summary>
+	public class Handler : Java.Lang.Object
+	{
+		public bool Post (Action action) { Device.Post (action); return true; }
+
+		public bool PostDelayed (Action action, long delayMillis)
+		{
+			System.Threading.Tasks.Task.Delay ((int)delayMillis).ContinueWith (t => Device.Post (action));
+			return true;
+		}
+	}
+
+	public static class Environment
+	{
+		public static string ExternalStorageState => "mounted";
+	}
+
 	public static class Build
 	{
 		public static string Manufacturer => Device.Setting ("manufacturer");
@@ -21,6 +60,16 @@ namespace Android.OS
 
 namespace Android.Net
 {
+	public class Uri : Java.Lang.Object
+	{
+		readonly string text;
+		Uri (string text) { this.text = text; }
+		public static Uri Parse (string uriString) => new Uri (uriString);
+		public static Uri FromFile (Java.IO.File file) => new Uri ("file://" + file.AbsolutePath);
+		public static Uri FromParts (string scheme, string ssp, string fragment) => new Uri (scheme + ":" + ssp + (fragment == null ? "" : "#" + fragment));
+		public override string ToString () => text;
+	}
+
 	public class NetworkInfo : Java.Lang.Object
 	{
 		public string TypeName { get; internal set; }
@@ -51,33 +100,3 @@ namespace Android.Telephony
 	}
 }
 
-namespace Android.Graphics
-{
-	public struct Color
-	{
-		public byte A, R, G, B;
-
-		public Color (int r, int g, int b, int a = 255)
-		{
-			R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a;
-		}
-
-		public Color (int argb) : this ((argb >> 16) & 0xFF, (argb >> 8) & 0xFF, argb & 0xFF, (argb >> 24) & 0xFF) { }
-
-		public int ToArgb () => (A << 24) | (R << 16) | (G << 8) | B;
-
-		/// <summary>
-		/// Parses #RRGGBB or #AARRGGBB, as Android does; anything else throws.
-		/// </summary>
-		public static Color ParseColor (string colorString)
-		{
-			var hex = colorString?.StartsWith ("#") == true ? colorString.Substring (1) : null;
-			if (hex == null || (hex.Length != 6 && hex.Length != 8))
-				throw new ArgumentException ("Unknown color: " + colorString);
-			uint value = uint.Parse (hex, NumberStyles.HexNumber);
-			return new Color ((int)(hex.Length == 6 ? value | 0xFF000000 : value));
-		}
-
-		public override string ToString () => string.Format ("#{0:X8}", ToArgb ());
-	}
-}

@@ -21,7 +21,7 @@ namespace TorritixPrintStand.Tests
 			Directory.CreateDirectory (dir);
 			File.WriteAllLines (Path.Combine (dir, "device.properties"), settings);
 			Device.AssetsDir = Path.Combine (AppContext.BaseDirectory, "Assets");
-			Device.Boot (dir, typeof (TorritixApp));
+			Device.Boot (dir, typeof (TorritixApp).Assembly);
 			return dir;
 		}
 
