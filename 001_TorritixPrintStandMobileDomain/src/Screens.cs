@@ -8,6 +8,8 @@ namespace Torritix.PrintStand.Mobile.Domain
 		IssueView,
 		WebView,
 		MyLibrary,
+		Preview,
+		Contents,
 	}
 
 	/// <summary>

@@ -149,7 +149,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		public void Init()
 		{
             AttachFactoryEvents();
-            purchaseManager = new PlayStoreInAppPurchaseManager(Context as Activity, Factory);
+            purchaseManager = new PlayStoreInAppPurchaseManager(Context as Android.App.Activity, Factory);
 		}
 
 		private void PropertyChange(object sender, PropertyChangedEventArgs e)
@@ -500,7 +500,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		{
             // Tapping the cover opens the issue only when the host activity is IssueGridViewList.
             // On other screens the tap does nothing.
-            if (Activity is IssueGridViewList) {
+            if (Activity is IssuesGridActivity) {
 				OpenIssue();
 			}
 		}

@@ -15,6 +15,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
     using Android.Util;
     using Android.Runtime;
+    using ValvoLin.Android.Threading;
 
     /// <summary>
     /// The registered Java name lets layout XML inflate this class.

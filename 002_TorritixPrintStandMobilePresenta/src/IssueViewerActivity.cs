@@ -388,7 +388,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
                     this.videoPlayer = this.VideoPlayer;
                     videoPlayer.ShowVideo(videoAnnotation.SourceUrl);
                 }
-                else if (foundOverlay._annotation.Type == OverlayType.Toc.ToString()) {
+                else if (foundOverlay._annotation.Type == OverlayType.TOC.ToString()) {
                     var parameters = foundOverlay._annotation.ExtractData<TableOfContentData>();
                     var p = Int32.Parse(parameters.PageTo);
                     ChangePageWithOverlays(p, true);

@@ -502,7 +502,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
         /// <param name="link">Link.</param>
         void CustomizeLink(LinkAnnotation link)
         {
-            OverlayView.SetBackgroundColor(link.LinkColor.toAndroidColor());
+            OverlayView.SetBackgroundColor(link.LinkColor.ToColor());
             // The link color is set but made fully transparent, so the link area stays invisible
             // while still sized to the page.
             OverlayView.Background.Alpha = 0;

@@ -65,7 +65,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			var vm = ViewModelFactory.IssueGridViewModelForTitle(model.Title, false) as IssueGridViewModel;
 			vm.IsMutltiTitle = true;
 			
-			var navItem = new MWNavItem(Screens.GRID_VIEW, vm, false);
+			var navItem = new MWNavItem(Screens.IssuesGrid, vm, false);
 			
 			// Detached before navigating so a second tap cannot open the grid again. It is not
 			// reattached here.
@@ -119,7 +119,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 				!e.Cancelled &&
 				e.Error == null && 
 				issueCDNToken.Issue != null && 
-				issueCDNToken.ItemType == IssueFileItemTypes.ImageCover && 
+				issueCDNToken.ItemType == IssueFileItemTypes.CoverImage && 
 				issueCDNToken.Issue == model.LastIssue)
 			{
 				

@@ -2,6 +2,7 @@
 // services, dialogs, notifications and the running-task list.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Content.PM;
@@ -76,6 +77,7 @@ namespace Android.App
 		internal Activity Caller;
 		internal Result ResultCode = Result.Canceled;
 		internal Intent ResultData;
+		internal bool Resumed;
 
 		public Intent Intent { get; set; }
 		public Window Window { get; } = new Window ();
@@ -116,6 +118,11 @@ namespace Android.App
 		public T FindViewById<T> (int id) where T : View => (T)FindViewById (id);
 		public void RunOnUiThread (Action action) { Device.RunOnUiThread (action); }
 		public void Finish () { Device.Finish (this); }
+
+		/// <summary>
+		/// Finishes this activity and all below it: the app closes.
+		/// </summary>
+		public void FinishAffinity () { Device.Stack.ToList ().ForEach (Device.Finish); }
 		public void StartActivityForResult (Intent intent, int requestCode) { Device.StartActivity (this, intent, requestCode); }
 
 		public void SetResult (Result resultCode, Intent data = null)

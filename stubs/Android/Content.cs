@@ -58,6 +58,8 @@ namespace Android.Content
 		public Context BaseContext { get; }
 	}
 
+	[Flags] public enum ActivityFlags { ClearTop = 67108864, NewTask = 268435456, SingleTop = 536870912 }
+
 	public class ComponentName : Java.Lang.Object
 	{
 		public ComponentName (string packageName, string className) { PackageName = packageName; ClassName = className; }
@@ -80,6 +82,7 @@ namespace Android.Content
 		public const string ExtraStream = "android.intent.extra.STREAM";
 		public const string ExtraIntent = "android.intent.extra.INTENT";
 
+		public Intent () { }
 		public Intent (string action) { Action = action; }
 		public Intent (string action, Android.Net.Uri uri) { Action = action; Data = uri; }
 		public Intent (Context packageContext, Type type) { Type = type; Component = new ComponentName (Device.PackageName, type.FullName); }
@@ -100,6 +103,8 @@ namespace Android.Content
 		public int GetIntExtra (string name, int defaultValue) => Extras.GetInt (name, defaultValue);
 		public bool GetBooleanExtra (string name, bool defaultValue) => Extras.GetBoolean (name, defaultValue);
 		public Intent SetType (string type) { MimeType = type; return this; }
+		public ActivityFlags Flags { get; private set; }
+		public Intent AddFlags (ActivityFlags flags) { Flags |= flags; return this; }
 
 		public static Intent CreateChooser (Intent target, string title)
 		{

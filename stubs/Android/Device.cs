@@ -254,7 +254,8 @@ namespace StandIn
 
 		/// <summary>
 		/// Starts the intent's activity once the caller's work is done; an intent without one goes
-		/// to an app outside.
+		/// to an app outside. With ClearTop an open activity of the class comes to the front and
+		/// those above it finish.
 		/// </summary>
 		internal static void StartActivity (Context from, Intent intent, int requestCode)
 		{
@@ -262,26 +263,53 @@ namespace StandIn
 				lock (news) news.Add ("Started outside the app: " + intent);
 				return;
 			}
-			Post (() => Create (intent, from as Activity, requestCode, null));
+			Post (() => {
+				var open = (intent.Flags & ActivityFlags.ClearTop) != 0 ? Stack.LastOrDefault (a => !a.IsFinishing && a.GetType () == intent.Type) : null;
+				if (open == null)
+					Create (intent, from as Activity, requestCode, null);
+				else
+					Stack.Skip (Stack.IndexOf (open) + 1).Reverse ().ToList ().ForEach (Finish);
+			});
 		}
 
 		static void Create (Intent intent, Activity caller, int requestCode, Bundle state)
 		{
-			var previous = InForeground ? Top : null;
+			var previous = Top;
+			bool paused = previous != null && Pause (previous);
 			var activity = (Activity)Activator.CreateInstance (intent.Type);
 			activity.Intent = intent;
 			activity.Caller = caller;
 			activity.RequestCode = requestCode;
-			previous?.OnPause ();
 			Stack.Add (activity);
 			InForeground = true;
 			activity.OnCreate (state);
 			if (!activity.IsFinishing) {
 				activity.OnStart ();
 				activity.OnResume ();
+				activity.Resumed = true;
 				CreateOptionsMenu (activity);
 			}
-			previous?.OnStop ();
+			if (paused)
+				previous.OnStop ();
+		}
+
+		static bool Pause (Activity activity)
+		{
+			if (!activity.Resumed)
+				return false;
+			activity.OnPause ();
+			activity.Resumed = false;
+			return true;
+		}
+
+		static void Resume (Activity activity)
+		{
+			if (activity.Resumed)
+				return;
+			activity.OnRestart ();
+			activity.OnStart ();
+			activity.OnResume ();
+			activity.Resumed = true;
 		}
 
 		internal static void CreateOptionsMenu (Activity activity)
@@ -295,7 +323,7 @@ namespace StandIn
 
 		/// <summary>
 		/// Closes the activity once the caller's work is done, hands its result to the activity that
-		/// started it for one, and resumes the one below.
+		/// started it for one, and resumes the one in front.
 		/// </summary>
 		internal static void Finish (Activity activity)
 		{
@@ -305,20 +333,15 @@ namespace StandIn
 			Post (() => {
 				if (!Stack.Contains (activity))
 					return;
-				bool wasTop = Stack.Last () == activity;
-				activity.OnPause ();
-				activity.OnStop ();
+				if (Pause (activity))
+					activity.OnStop ();
 				activity.OnDestroy ();
 				Stack.Remove (activity);
 				Dialogs.RemoveAll (d => d.Context == activity);
 				if (activity.RequestCode >= 0 && activity.Caller != null && Stack.Contains (activity.Caller))
 					activity.Caller.OnActivityResult (activity.RequestCode, activity.ResultCode, activity.ResultData);
-				var top = Top;
-				if (wasTop && top != null && InForeground) {
-					top.OnRestart ();
-					top.OnStart ();
-					top.OnResume ();
-				}
+				if (Top != null && InForeground)
+					Resume (Top);
 			});
 		}
 

@@ -60,7 +60,7 @@ namespace Android.OS
 
 namespace Android.Net
 {
-	public class Uri : Java.Lang.Object
+	public class Uri : Java.Lang.Object, Android.OS.IParcelable
 	{
 		readonly string text;
 		Uri (string text) { this.text = text; }

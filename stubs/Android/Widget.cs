@@ -10,11 +10,21 @@ using Android.Util;
 using Android.Views;
 using StandIn;
 
+namespace StandIn
+{
+	/// <summary>
+	/// A view showing items the user can pick by position, as the device's item command does.
+	/// </summary>
+	public interface IItemsView
+	{
+		void ClickItem (int position);
+	}
+}
+
 namespace Android.Widget
 {
 	public enum ToastLength { Short = 0, Long = 1 }
 	public enum LayoutRules { AlignParentLeft = 9, AlignParentRight = 11, CenterInParent = 13, CenterVertical = 15 }
-	public enum Orientation { Horizontal = 0, Vertical = 1 }
 
 	public class Toast : Java.Lang.Object
 	{
@@ -191,7 +201,7 @@ namespace Android.Widget
 	/// <summary>
 	/// Shows a child view for every item of its adapter, made anew when the data changes.
 	/// </summary>
-	public class AdapterView : ViewGroup
+	public class AdapterView : ViewGroup, IItemsView
 	{
 		IListAdapter adapter;
 		public AdapterView (Context context, IAttributeSet attrs) : base (context, attrs) { }
@@ -213,7 +223,7 @@ namespace Android.Widget
 				AddView (adapter.GetView (i, null, this));
 		}
 
-		internal void ClickItem (int position)
+		public void ClickItem (int position)
 		{
 			ItemClick?.Invoke (this, new ItemClickEventArgs (this, GetChildAt (position), position, position));
 			GetChildAt (position)?.PerformClick ();

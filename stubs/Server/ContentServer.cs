@@ -40,6 +40,11 @@ namespace StandIn
 		/// </summary>
 		public string Url { get; }
 
+		/// <summary>
+		/// Prints each request when set.
+		/// </summary>
+		public bool Log { get; set; }
+
 		async Task Serve ()
 		{
 			while (listener.IsListening) {
@@ -62,7 +67,8 @@ namespace StandIn
 			var request = context.Request;
 			var response = context.Response;
 			var path = Uri.UnescapeDataString (request.Url.AbsolutePath.TrimStart ('/'));
-			Console.WriteLine ("{0} /{1}", request.HttpMethod, path);
+			if (Log)
+				Console.WriteLine ("{0} /{1}", request.HttpMethod, path);
 			try {
 				if (path.StartsWith ("ratings/")) {
 					List<int> sent;
@@ -110,7 +116,7 @@ namespace StandIn
 		public static void Main (string[] args)
 		{
 			var dir = args.Length > 0 ? args [0] : Path.Combine (AppContext.BaseDirectory, "catalog");
-			using (var server = new ContentServer (dir, args.Length > 1 ? int.Parse (args [1]) : 8077)) {
+			using (var server = new ContentServer (dir, args.Length > 1 ? int.Parse (args [1]) : 8077) { Log = true }) {
 				Console.WriteLine ("Serving {0} at {1}", dir, server.Url);
 				System.Threading.Thread.Sleep (System.Threading.Timeout.Infinite);
 			}

@@ -532,7 +532,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
             
             _viewer.SetCaching(true);
             
-            _viewer.PagePresentationMode = pageMode;
+            _viewer.PagePresentationMode = pageMode.ToPdfTron();
             // Zoom is limited to between 1x and 10x relative to the fitted page size.
             _viewer.SetZoomLimits(PDFViewCtrl.ZoomLimitModes.Relative, 1, 10);
             _viewer.SetPageSpacing(0, 0, 0, 0);
@@ -653,7 +653,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
                 pageMode = Torritix.PrintStand.Mobile.Domain.PagePresentationModes.SINGLE_CONT;
             }
             if (_viewer != null)
-                _viewer.PagePresentationMode = pageMode;
+                _viewer.PagePresentationMode = pageMode.ToPdfTron();
         }
 
         protected override void OnSaveInstanceState(Bundle outState)

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Android;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -179,9 +180,8 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
 					{
 						timeLoaded = DateTime.UtcNow;
 						Factory.Preferences.LastStartTime = timeLoaded;
-						// timeStarted precedes timeLoaded, so this difference is zero or negative;
-						// 12 seconds of loading is stored as -12.
-						Factory.Preferences.LastLoadingTime = (int)(timeStarted - timeLoaded).TotalSeconds;
+						// The seconds from the splash's start to the loaded catalog, e.g. 12.
+						Factory.Preferences.LastLoadingTime = (int)(timeLoaded - timeStarted).TotalSeconds;
 						// Push data from the launch intent is copied into shared preferences
 						// before navigating, so the next screen can read it.
 						CheckForPushMessages ();
@@ -195,7 +195,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
 						else
 						{
 							var initIssue = ViewModelFactory.IssueGridViewModelForTitle (model.FirstTitle);
-							navItem = new MWNavItem (Screens.IssueGrid, initIssue);
+							navItem = new MWNavItem (Screens.IssuesGrid, initIssue);
 							AppRouter.GoTo (navItem, false, this);
 						}					
 					}
@@ -368,14 +368,12 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
 			var uiIntent = new Intent(this, typeof(SplashScreen));
 			uiIntent.PutExtra (ConstKeys.GCM_MESSAGE_TYPE, PushNotificationMessageType.IssuePublished);
 			uiIntent.PutExtra (ConstKeys.GCM_MESSAGE_CONTENT, value);
-			var notification = new Notification(17301647,title);
-			notification.Flags = NotificationFlags.AutoCancel;
-			// The fallback title is set after the Notification was built, so it applies only to
-			// the event info, not the ticker text.
 			if(string.IsNullOrEmpty(title))
 			{
 				title = "New Issue";
 			}
+			var notification = new Notification(17301647,title);
+			notification.Flags = NotificationFlags.AutoCancel;
 			desc = this.Resources.GetString (Resource.String.NotificationMessageBody) + "\n"
 				+this.Resources.GetString (Resource.String.NotificationIssue)+ " " + desc + " " + this.Resources.GetString (Resource.String.Available);
 			notification.SetLatestEventInfo(this,title,

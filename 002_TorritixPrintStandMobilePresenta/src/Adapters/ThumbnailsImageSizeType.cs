@@ -20,6 +20,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Adapters
 	public enum ThumbnailsImageSizeType
 	{
 		Small = 1,
+		ExtraSmall = 2,
 		Large = 3,
 		ExtraLarge = 4
 	}

@@ -19,7 +19,7 @@ namespace Torritix.PrintStand.Mobile.Services
 			get { return instance ?? (instance = new ServiceFactory ()); }
 		}
 
-		internal static readonly HttpClient Http = new HttpClient ();
+		public static readonly HttpClient Http = new HttpClient ();
 
 		string filesDir;
 		SQLiteConnection database;

@@ -1,3 +1,4 @@
+using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Services;
 
 namespace Torritix.PrintStand.Mobile.ViewModels
@@ -21,6 +22,42 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 		public static InitialLoadViewModel CreateInitLoadModel ()
 		{
 			return new InitialLoadViewModel (Factory);
+		}
+
+		public static IssueGridViewModel IssueGridViewModelForTitle (Publication title, bool isMultiTitle = false)
+		{
+			return new IssueGridViewModel (Factory, title) { IsMutltiTitle = isMultiTitle };
+		}
+
+		/// <summary>
+		/// The reader for a downloaded issue when openReader is set; otherwise, or when the issue is
+		/// not downloaded, the issue grid of its title, where it can be downloaded.
+		/// </summary>
+		public static MWNavItem CreateViewIssueNavItem (IssueViewModel model, bool openReader)
+		{
+			if (openReader && model.IsDownloaded)
+				return new MWNavItem (Screens.IssueView, new PdfViewModel (model.Factory, model.Issue), false);
+			return new MWNavItem (Screens.IssuesGrid, new IssueGridViewModel (model.Factory, model.Publication), false);
+		}
+
+		public static PdfViewModel PreviewIssueViewModel (Issue issue)
+		{
+			return new PdfViewModel (Factory, issue, IssueFileItemTypes.Preview);
+		}
+
+		public static MWNavItem CreatePreviewIssueNavItem (PdfViewModel previewModel)
+		{
+			return new MWNavItem (Screens.Preview, previewModel, true);
+		}
+
+		public static MWNavItem CreateTocNavItem (Issue issue)
+		{
+			return new MWNavItem (Screens.Contents, new IssueViewModel (issue, Factory, false), false);
+		}
+
+		public static NavBarViewModel CreateDefaultNavBarViewModel (bool showsBack)
+		{
+			return new NavBarViewModel (showsBack);
 		}
 	}
 }
