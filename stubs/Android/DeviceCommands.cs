@@ -171,6 +171,11 @@ namespace StandIn
 		}
 
 		/// <summary>
+		/// The permissions the app is asking for; null when it asks nothing.
+		/// </summary>
+		public static string[] RequestedPermissions => permissionRequest?.Permissions;
+
+		/// <summary>
 		/// Answers the pending permission request for all it asks.
 		/// </summary>
 		public static void Answer (bool allow)

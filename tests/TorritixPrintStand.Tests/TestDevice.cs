@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using Android.App;
 using StandIn;
+using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
 using Torritix.PrintStand.Mobile.Services;
 using Xunit;
 
@@ -9,7 +11,7 @@ using Xunit;
 namespace TorritixPrintStand.Tests
 {
 	/// <summary>
-	/// Boots the device stand-in on a new data folder, with the given device settings.
+	/// Boots the device stand-in with the app on a new data folder, with the given device settings.
 	/// </summary>
 	static class TestDevice
 	{
@@ -21,7 +23,7 @@ namespace TorritixPrintStand.Tests
 			Directory.CreateDirectory (dir);
 			File.WriteAllLines (Path.Combine (dir, "device.properties"), settings);
 			Device.AssetsDir = Path.Combine (AppContext.BaseDirectory, "Assets");
-			Device.Boot (dir, typeof (TorritixApp).Assembly);
+			Device.Boot (dir, typeof (SplashScreen).Assembly);
 			return dir;
 		}
 
@@ -38,6 +40,26 @@ namespace TorritixPrintStand.Tests
 			File.WriteAllText (Path.Combine (assets, ConfigurationService.AssetName), config.Replace ("http://127.0.0.1:8077/", serverUrl));
 			Device.AssetsDir = assets;
 			return new ServiceFactory { FilesDir = Path.Combine (dir, "files"), Strings = new Strings () };
+		}
+
+		/// <summary>
+		/// Starts the app as its user does, up to the permission question.
+		/// </summary>
+		public static void Launch (string serverUrl)
+		{
+			Start (serverUrl);
+			Device.Launch ();
+			Assert.True (Device.WaitFor (() => Device.RequestedPermissions != null));
+		}
+
+		/// <summary>
+		/// Waits for a screen of the given class in front.
+		/// </summary>
+		public static T WaitFor<T> () where T : Activity
+		{
+			Assert.True (Device.WaitFor (() => Device.Top is T), "no " + typeof (T).Name + " but " + Device.Describe ());
+			Device.Settle (100);
+			return (T)Device.Top;
 		}
 
 		class Strings : IStringProvider
