@@ -10,6 +10,7 @@ namespace Torritix.PrintStand.Mobile.Domain
 		MyLibrary,
 		Preview,
 		Contents,
+		IssueDetail,
 	}
 
 	/// <summary>

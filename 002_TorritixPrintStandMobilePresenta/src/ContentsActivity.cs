@@ -61,3 +61,34 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		}
 	}
 }
+
+namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+{
+	/// <summary>
+	/// One issue in full, in its IssueView.
+	/// </summary>
+	[Activity (Label = "IssueDetailActivity", Theme = "@style/TorriTix.Theme.Light")]
+	public class IssueDetailActivity : ModelBaseActionBarActivity<IssueViewModel>, IMWNavigationPage
+	{
+		IssueView issueView;
+
+		public IViewModel NavModel => Model;
+		public Screens Screen => Screens.IssueDetail;
+		protected override int ContentViewId => Resource.Layout.IssueDetail;
+
+		protected override void OnCreate (Bundle bundle)
+		{
+			base.OnCreate (bundle);
+			Model = AppRouter.CurrentNonModal.ViewModel as IssueViewModel;
+			ActionBarTitle.Text = Model.Issue.Title;
+			issueView = new IssueView (this);
+			issueView.SetModel (Model);
+		}
+
+		protected override void OnDestroy ()
+		{
+			issueView.Dispose ();
+			base.OnDestroy ();
+		}
+	}
+}

@@ -19,6 +19,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			{ Screens.WebView, typeof (WebViewActivity) },
 			{ Screens.Preview, typeof (PublicationDetail) },
 			{ Screens.Contents, typeof (ContentsActivity) },
+			{ Screens.IssueDetail, typeof (IssueDetailActivity) },
 		};
 
 		public static Screen Create (MWNavItem item, Context context)

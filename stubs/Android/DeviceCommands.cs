@@ -274,6 +274,8 @@ namespace StandIn
 			var custom = view.GetType ().GetMethod ("ToString", System.Type.EmptyTypes).DeclaringType;
 			if (custom.Assembly != typeof (View).Assembly && custom != typeof (object))
 				state = view.ToString ();
+			else if (view is Android.Support.V7.Widget.SearchView search)
+				state = search.Query == "" ? null : "\"" + search.Query + "\"";
 			else if (view is ToggleButton toggle)
 				state = "\"" + toggle.Text + "\" " + (toggle.Checked ? "on" : "off");
 			else if (view is TextView textView)

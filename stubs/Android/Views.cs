@@ -287,11 +287,11 @@ namespace Android.Views
 		{
 			foreach (var item in Device.ReadResource ("menu", menuRes).Root.Elements ("item")) {
 				var actionClass = LayoutInflater.Attr (item, "actionViewClass");
-				((Menu)menu).Items.Add (new Menu.Item {
-					ItemId = LayoutInflater.IdOf (item),
-					Title = Device.Text (LayoutInflater.Attr (item, "title")),
-					ActionView = actionClass == null ? null : (View)Activator.CreateInstance (LayoutInflater.ViewType (actionClass), context),
-				});
+				var id = LayoutInflater.IdOf (item);
+				var actionView = actionClass == null ? null : (View)Activator.CreateInstance (LayoutInflater.ViewType (actionClass), context);
+				if (actionView != null)
+					actionView.Id = id;
+				((Menu)menu).Items.Add (new Menu.Item { ItemId = id, Title = Device.Text (LayoutInflater.Attr (item, "title")), ActionView = actionView });
 			}
 		}
 	}

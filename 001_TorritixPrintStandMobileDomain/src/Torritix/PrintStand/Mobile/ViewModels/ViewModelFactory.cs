@@ -31,13 +31,13 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 
 		/// <summary>
 		/// The reader for a downloaded issue when openReader is set; otherwise, or when the issue is
-		/// not downloaded, the issue grid of its title, where it can be downloaded.
+		/// not downloaded, the issue's detail screen.
 		/// </summary>
 		public static MWNavItem CreateViewIssueNavItem (IssueViewModel model, bool openReader)
 		{
 			if (openReader && model.IsDownloaded)
 				return new MWNavItem (Screens.IssueView, new PdfViewModel (model.Factory, model.Issue), false);
-			return new MWNavItem (Screens.IssuesGrid, new IssueGridViewModel (model.Factory, model.Publication), false);
+			return new MWNavItem (Screens.IssueDetail, model, false);
 		}
 
 		public static PdfViewModel PreviewIssueViewModel (Issue issue)
