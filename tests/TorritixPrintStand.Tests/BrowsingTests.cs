@@ -63,9 +63,10 @@ namespace TorritixPrintStand.Tests
 		{
 			OpenGrid (0);
 
-			Device.Type ("rating_bar_issues", "4");
 			var http = new HttpClient ();
-			Assert.True (SpinWait.SpinUntil (() => http.GetStringAsync (server.Url + "ratings/TYPE_ISSUE/101").Result.Contains ("\"AverageRating\":4"), 5000));
+			http.PostAsync (server.Url + "ratings/TYPE_ISSUE/101", new StringContent ("{\"Rating\": 2}")).Wait ();
+			Device.Type ("rating_bar_issues", "4");
+			Assert.True (SpinWait.SpinUntil (() => http.GetStringAsync (server.Url + "ratings/TYPE_ISSUE/101").Result.Contains ("\"AverageRating\":3"), 5000));
 			Device.Tap ("more_button");
 			TestDevice.WaitFor<IssueDetailActivity> ();
 
