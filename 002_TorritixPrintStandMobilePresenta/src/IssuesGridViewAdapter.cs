@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -49,6 +50,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 	{
 		readonly ViewGroup container;
 		readonly IssueDetailListItem item;
+		Task binding = Task.CompletedTask;
 
 		public IssueView (Activity activity)
 		{
@@ -66,8 +68,17 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			set { container.Visibility = value.ToViewState (); }
 		}
 
-		public async void SetModel (IssueViewModel model)
+		/// <summary>
+		/// Binds the row to the model once the bind before has ended, so binds never overlap.
+		/// </summary>
+		public void SetModel (IssueViewModel model)
 		{
+			binding = Bind (binding, model);
+		}
+
+		async Task Bind (Task previous, IssueViewModel model)
+		{
+			await previous;
 			item.DetachOldModelIfNeeded (model);
 			item.DetachEventHanderls ();
 			await item.BindModelOnHolder (model);

@@ -291,7 +291,7 @@ namespace StandIn
 			else if (view is AdapterView list)
 				state = list.ChildCount + " items";
 			else if (view is WebView web)
-				state = (web.Data == null ? web.Url : Regex.Replace (web.Data, "<[^>]+>", " ").Trim ()) + (web.Scripts.Count > 0 ? " (styled)" : "");
+				state = (web.Data == null ? web.Url : Regex.Replace (Regex.Replace (web.Data, "<(style|script)[^>]*>.*?</\\1>", ""), "<[^>]+>", " ").Trim ()) + (web.Scripts.Count > 0 ? " (styled)" : "");
 			else if (view is VideoView video)
 				state = (video.IsPlaying ? "playing " : "") + video.VideoPath;
 			return view.Enabled ? state : (state + " (disabled)").Trim ();

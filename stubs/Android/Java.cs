@@ -40,7 +40,8 @@ namespace Java.Lang
 		public static implicit operator Object (int value) => new Value (value);
 		public static implicit operator Object (string value) => new Value (value);
 		public static explicit operator int (Object value) => (int)((Value)value).Boxed;
-		public override string ToString () => this is Value v ? Convert.ToString (v.Boxed) : base.ToString ();
+		public override string ToString () => !(this is Value v) ? base.ToString ()
+			: v.Boxed is string[] list ? string.Join (",", list) : Convert.ToString (v.Boxed);
 
 		class Value : Object
 		{

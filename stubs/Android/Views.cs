@@ -184,6 +184,11 @@ namespace Android.Views
 			return base.FindViewById (id) ?? children.Select (c => c.FindViewById (id)).FirstOrDefault (v => v != null);
 		}
 
+		/// <summary>
+		/// The layout params this group gives a child inflated into it.
+		/// </summary>
+		internal virtual LayoutParams GenerateLayoutParams (int width, int height) => new MarginLayoutParams (width, height);
+
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
@@ -327,6 +332,16 @@ namespace Android.Views
 			return element.Attributes ().FirstOrDefault (a => a.Name.LocalName == name)?.Value;
 		}
 
+		/// <summary>
+		/// A layout size: match_parent, wrap_content (the default) or dp, in pixels.
+		/// </summary>
+		static int Size (string size)
+		{
+			if (size == "match_parent" || size == "fill_parent")
+				return ViewGroup.LayoutParams.MatchParent;
+			return size != null && size.EndsWith ("dp") ? (int)(int.Parse (size.Replace ("dp", "")) * Device.Metrics.Density) : ViewGroup.LayoutParams.WrapContent;
+		}
+
 		internal static int IdOf (XElement element)
 		{
 			var id = Attr (element, "id");
@@ -360,8 +375,11 @@ namespace Android.Views
 			var text = Attr (element, "text");
 			if (text != null && view is Android.Widget.TextView textView)
 				textView.Text = Device.Text (text);
-			foreach (var child in element.Elements ())
-				((ViewGroup)view).AddView (Build (child));
+			foreach (var child in element.Elements ()) {
+				var childView = Build (child);
+				childView.LayoutParameters = ((ViewGroup)view).GenerateLayoutParams (Size (Attr (child, "layout_width")), Size (Attr (child, "layout_height")));
+				((ViewGroup)view).AddView (childView);
+			}
 			return view;
 		}
 	}

@@ -146,6 +146,7 @@ namespace Android.Widget
 		public LinearLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public LinearLayout (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
 		public LinearLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		internal override ViewGroup.LayoutParams GenerateLayoutParams (int width, int height) => new LayoutParams (width, height);
 
 		public new class LayoutParams : MarginLayoutParams
 		{
@@ -160,6 +161,7 @@ namespace Android.Widget
 		public RelativeLayout (Context context) : base (context) { }
 		public RelativeLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public void SetHorizontalGravity (GravityFlags gravity) { }
+		internal override ViewGroup.LayoutParams GenerateLayoutParams (int width, int height) => new LayoutParams (width, height);
 
 		public new class LayoutParams : MarginLayoutParams
 		{

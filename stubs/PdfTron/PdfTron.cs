@@ -61,7 +61,7 @@ namespace pdftron.PDF
 		{
 			using (var document = PdfSharpCore.Pdf.IO.PdfReader.Open (path, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import))
 				foreach (var page in document.Pages)
-					pageTexts.Add (string.Join (" ", page.Contents.Elements.OfType<PdfSharpCore.Pdf.PdfDictionary> ()
+					pageTexts.Add (string.Join (" ", page.Contents.Elements.Select (e => e is PdfSharpCore.Pdf.Advanced.PdfReference r ? r.Value : e).OfType<PdfSharpCore.Pdf.PdfDictionary> ()
 						.SelectMany (c => System.Text.RegularExpressions.Regex.Matches (Encoding.Latin1.GetString (c.Stream.UnfilteredValue), @"\(([^)]*)\)").Select (m => m.Groups [1].Value))));
 			FileName = path;
 		}

@@ -35,7 +35,11 @@ namespace TorritixPrintStand.Tests
 		{
 			var dir = Boot (settings);
 			var assets = Path.Combine (dir, "assets");
-			Directory.CreateDirectory (assets);
+			foreach (var file in Directory.GetFiles (Device.AssetsDir, "*", SearchOption.AllDirectories)) {
+				var copy = Path.Combine (assets, Path.GetRelativePath (Device.AssetsDir, file));
+				Directory.CreateDirectory (Path.GetDirectoryName (copy));
+				File.Copy (file, copy);
+			}
 			var config = File.ReadAllText (Path.Combine (Device.AssetsDir, ConfigurationService.AssetName));
 			File.WriteAllText (Path.Combine (assets, ConfigurationService.AssetName), config.Replace ("http://127.0.0.1:8077/", serverUrl));
 			Device.AssetsDir = assets;
