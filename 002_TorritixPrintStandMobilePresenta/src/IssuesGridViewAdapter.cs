@@ -59,7 +59,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			container.AddView (item);
 			item.Init ();
 			item.OnItemPurchased += (s, e) => OnItemPurchased?.Invoke (this, e);
-			item.OnRequestAdapterRefresh += (s, e) => SetModel (item.Model);
+			item.OnRequestAdapterRefresh += OnRequestAdapterRefresh;
 		}
 
 		public event System.EventHandler<System.EventArgs> OnItemPurchased;
@@ -82,6 +82,15 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			item.DetachOldModelIfNeeded (model);
 			item.DetachEventHanderls ();
 			await item.BindModelOnHolder (model);
+		}
+
+		/// <summary>
+		/// The row's issue lost its contents to an update: it is downloaded again, with its media.
+		/// </summary>
+		void OnRequestAdapterRefresh (object sender, System.EventArgs e)
+		{
+			item.Model.DownloadFullIssue (null, item.Model.HasMedia);
+			SetModel (item.Model);
 		}
 
 		public void Dispose ()

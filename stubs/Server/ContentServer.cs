@@ -45,6 +45,11 @@ namespace StandIn
 		/// </summary>
 		public bool Log { get; set; }
 
+		/// <summary>
+		/// Milliseconds each answer waits, as a slow network would.
+		/// </summary>
+		public int Delay { get; set; }
+
 		async Task Serve ()
 		{
 			while (listener.IsListening) {
@@ -69,6 +74,7 @@ namespace StandIn
 			var path = Uri.UnescapeDataString (request.Url.AbsolutePath.TrimStart ('/'));
 			if (Log)
 				Console.WriteLine ("{0} /{1}", request.HttpMethod, path);
+			System.Threading.Thread.Sleep (Delay);
 			try {
 				if (path.StartsWith ("ratings/")) {
 					List<int> sent;

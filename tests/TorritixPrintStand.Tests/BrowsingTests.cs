@@ -19,17 +19,7 @@ namespace TorritixPrintStand.Tests
 			Assert.Empty (Device.Crashes);
 		}
 
-		IssuesGridActivity OpenGrid (int title)
-		{
-			TestDevice.Launch (server.Url);
-			Device.Answer (true);
-			TestDevice.WaitFor<TitleListActivity> ();
-			Device.Item ("titlesList", title);
-			var grid = TestDevice.WaitFor<IssuesGridActivity> ();
-			Assert.True (Device.WaitFor (() => grid.Model.ItemsCount > 0));
-			Device.Settle ();
-			return grid;
-		}
+		IssuesGridActivity OpenGrid (int title) => TestDevice.OpenGrid (server.Url, title);
 
 		[Fact]
 		public void ATitleTapOpensItsGrid ()

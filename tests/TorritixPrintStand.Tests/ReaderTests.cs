@@ -22,12 +22,7 @@ namespace TorritixPrintStand.Tests
 		/// </summary>
 		public ReaderTests ()
 		{
-			TestDevice.Launch (server.Url);
-			Device.Answer (true);
-			TestDevice.WaitFor<TitleListActivity> ();
-			Device.Item ("titlesList", 0);
-			TestDevice.WaitFor<IssuesGridActivity> ();
-			Assert.True (Device.WaitFor (() => Device.Describe ().Contains ("Button \"DOWNLOAD\"")));
+			TestDevice.OpenGrid (server.Url, 0);
 			Device.Item ("item_payment_options", 0);
 			Device.Tap ("button1");
 			reader = TestDevice.WaitFor<IssueViewerActivity> ();

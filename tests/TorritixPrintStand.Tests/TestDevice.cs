@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Android.App;
 using StandIn;
+using Torritix.PrintStand.Mobile.PresentationSolbeRel;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
 using Torritix.PrintStand.Mobile.Services;
 using Xunit;
@@ -28,20 +29,24 @@ namespace TorritixPrintStand.Tests
 		}
 
 		/// <summary>
-		/// Boots the device with the app's configuration naming the given server, and makes the
-		/// app's services on its files folder.
+		/// Boots the device, on the given data folder or a new one, with the app's configuration
+		/// naming the given server, and makes the app's services on its files folder.
 		/// </summary>
-		public static ServiceFactory Start (string serverUrl, params string[] settings)
+		public static ServiceFactory Start (string serverUrl, string dir = null)
 		{
-			var dir = Boot (settings);
+			if (dir == null)
+				dir = Boot ();
+			else
+				Device.Boot (dir, typeof (SplashScreen).Assembly);
 			var assets = Path.Combine (dir, "assets");
-			foreach (var file in Directory.GetFiles (Device.AssetsDir, "*", SearchOption.AllDirectories)) {
-				var copy = Path.Combine (assets, Path.GetRelativePath (Device.AssetsDir, file));
+			var original = Path.Combine (AppContext.BaseDirectory, "Assets");
+			foreach (var file in Directory.GetFiles (original, "*", SearchOption.AllDirectories)) {
+				var copy = Path.Combine (assets, Path.GetRelativePath (original, file));
 				Directory.CreateDirectory (Path.GetDirectoryName (copy));
-				File.Copy (file, copy);
+				File.Copy (file, copy, true);
 			}
-			var config = File.ReadAllText (Path.Combine (Device.AssetsDir, ConfigurationService.AssetName));
-			File.WriteAllText (Path.Combine (assets, ConfigurationService.AssetName), config.Replace ("http://127.0.0.1:8077/", serverUrl));
+			var config = Path.Combine (assets, ConfigurationService.AssetName);
+			File.WriteAllText (config, File.ReadAllText (config).Replace ("http://127.0.0.1:8077/", serverUrl));
 			Device.AssetsDir = assets;
 			return new ServiceFactory { FilesDir = Path.Combine (dir, "files"), Strings = new Strings () };
 		}
@@ -49,11 +54,25 @@ namespace TorritixPrintStand.Tests
 		/// <summary>
 		/// Starts the app as its user does, up to the permission question.
 		/// </summary>
-		public static void Launch (string serverUrl)
+		public static void Launch (string serverUrl, string dir = null)
 		{
-			Start (serverUrl);
+			Start (serverUrl, dir);
 			Device.Launch ();
 			Assert.True (Device.WaitFor (() => Device.RequestedPermissions != null));
+		}
+
+		/// <summary>
+		/// Starts the app, allows what it asks and opens the grid of a title of the title list.
+		/// </summary>
+		public static IssuesGridActivity OpenGrid (string serverUrl, int title, string dir = null)
+		{
+			Launch (serverUrl, dir);
+			Device.Answer (true);
+			WaitFor<TitleListActivity> ();
+			Device.Item ("titlesList", title);
+			var grid = WaitFor<IssuesGridActivity> ();
+			Assert.True (Device.WaitFor (() => grid.Model.ItemsCount > 0 && Device.Describe ().Contains ("item_payment_options 1 items")));
+			return grid;
 		}
 
 		/// <summary>
