@@ -135,7 +135,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
 		public override string ToString ()
 		{
-			return string.Format ("page {0} of {1}{2}", CurrentPage, GetPageCount (), SearchText == null ? "" : ", found \"" + SearchText + "\"");
+			return base.ToString () + (SearchText == null ? "" : ", found \"" + SearchText + "\"");
 		}
 	}
 }

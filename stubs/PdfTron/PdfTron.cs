@@ -170,6 +170,7 @@ namespace pdftron.PDF
 		public Point ConvCanvasPtToPagePt (Point point) => new Point (point.x / Zoom, point.y / Zoom);
 
 		public void ExecuteAction (ActionParameter parameter) { }
+		public override string ToString () => string.Format ("page {0} of {1}", CurrentPage, GetPageCount ());
 
 		public override bool OnTouchEvent (MotionEvent e)
 		{

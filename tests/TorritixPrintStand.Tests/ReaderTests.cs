@@ -23,9 +23,7 @@ namespace TorritixPrintStand.Tests
 		public ReaderTests ()
 		{
 			TestDevice.OpenGrid (server.Url, 0);
-			Device.Item ("item_payment_options", 0);
-			Device.Tap ("button1");
-			reader = TestDevice.WaitFor<IssueViewerActivity> ();
+			reader = TestDevice.DownloadFeatured (true);
 			model = (PdfViewModel)TorritixApp.AppRouter.Current.ViewModel;
 		}
 

@@ -86,9 +86,7 @@ namespace TorritixPrintStand.Tests
 		{
 			var dir = TestDevice.Boot ();
 			TestDevice.OpenGrid (server.Url, 0, dir);
-			Device.Item ("item_payment_options", 0);
-			Device.Tap ("button2");
-			TestDevice.WaitFor<IssueViewerActivity> ();
+			TestDevice.DownloadFeatured (false);
 			var issue = ServiceFactory.Instance.Issues.ById (101);
 			issue.DownloadedVersion = "1.0.0";
 			ServiceFactory.Instance.Issues.Save (issue);

@@ -76,6 +76,16 @@ namespace TorritixPrintStand.Tests
 		}
 
 		/// <summary>
+		/// Downloads the grid's featured issue, answering the media question, up to the reader.
+		/// </summary>
+		public static IssueViewerActivity DownloadFeatured (bool withMedia)
+		{
+			Device.Item ("item_payment_options", 0);
+			Device.Tap (withMedia ? "button1" : "button2");
+			return WaitFor<IssueViewerActivity> ();
+		}
+
+		/// <summary>
 		/// Waits for a screen of the given class in front.
 		/// </summary>
 		public static T WaitFor<T> () where T : Activity

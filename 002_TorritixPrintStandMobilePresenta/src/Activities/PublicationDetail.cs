@@ -90,6 +90,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            Factory = ServiceFactory.Instance;
 
             this.ActionBar.Hide();
 
@@ -175,6 +176,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
 
             buttonTextView = FindViewById<View>(Resource.Id.btnTextView);
             buttonTextView.Click += buttonTextView_Click;
+            FindViewById(Resource.Id.btnBookmark).Click += buttonBookmark_Click;
             buttonTextView.Visibility = model.HasTextViewOnPage(_viewer.CurrentPage).ToViewState();
 
             topMenu = FindViewById<RelativeLayout>(Resource.Id.rlToolbarTop);
@@ -504,6 +506,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
             ToolManager toolManager = new ToolManager(_viewer);
 
             _viewer.ToolManager = toolManager;
+            toolManager.SingleTapConfirmed += OnSingleTap;
 
             _viewer.PageNumberChanged += OnPageChange;
             layPDFViewCtrlHolder.AddView(_viewer);

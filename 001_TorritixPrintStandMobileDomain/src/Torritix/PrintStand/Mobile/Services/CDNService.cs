@@ -147,16 +147,16 @@ namespace Torritix.PrintStand.Mobile.Services
 			var path = Path.Combine (factory.FilesDir, name);
 			var part = path + ".part";
 			try {
-				using (var response = await ServiceFactory.Http.GetAsync (factory.Configuration.GetConfig ().ServerUrl + name, HttpCompletionOption.ResponseHeadersRead, cancel)) {
+				using (var response = await ServiceFactory.Http.GetAsync (factory.Configuration.GetConfig ().ServerUrl + name, HttpCompletionOption.ResponseHeadersRead, cancel).ConfigureAwait (false)) {
 					response.EnsureSuccessStatusCode ();
 					Directory.CreateDirectory (Path.GetDirectoryName (path));
 					long total = response.Content.Headers.ContentLength ?? 0, read = 0;
-					using (var from = await response.Content.ReadAsStreamAsync (cancel))
+					using (var from = await response.Content.ReadAsStreamAsync (cancel).ConfigureAwait (false))
 					using (var to = File.Create (part)) {
 						var buffer = new byte [16384];
 						int count;
-						while ((count = await from.ReadAsync (buffer, 0, buffer.Length, cancel)) > 0) {
-							await to.WriteAsync (buffer, 0, count, cancel);
+						while ((count = await from.ReadAsync (buffer, 0, buffer.Length, cancel).ConfigureAwait (false)) > 0) {
+							await to.WriteAsync (buffer, 0, count, cancel).ConfigureAwait (false);
 							read += count;
 							if (total > 0)
 								partDone?.Invoke ((double)read / total);

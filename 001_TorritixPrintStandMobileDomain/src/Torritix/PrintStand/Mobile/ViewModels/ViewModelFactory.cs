@@ -40,9 +40,15 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 			return new MWNavItem (Screens.IssueDetail, model, false);
 		}
 
+		/// <summary>
+		/// The issue's preview pages, downloaded first when missing.
+		/// </summary>
 		public static PdfViewModel PreviewIssueViewModel (Issue issue)
 		{
-			return new PdfViewModel (Factory, issue, IssueFileItemTypes.Preview);
+			var preview = new PdfViewModel (Factory, issue, IssueFileItemTypes.Preview);
+			if (preview.IsPreviewPagesEnabled && !System.IO.File.Exists (preview.FilePath))
+				Factory.CDN.DownloadPreviewItem (issue, IssueFileItemTypes.Preview).Wait ();
+			return preview;
 		}
 
 		public static MWNavItem CreatePreviewIssueNavItem (PdfViewModel previewModel)
