@@ -9,6 +9,7 @@ using Android.Widget;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
 using Torritix.PrintStand.Mobile.Services;
+using Torritix.PrintStand.Mobile.Services.Utils;
 using Torritix.PrintStand.Mobile.ViewModels;
 
 namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
@@ -50,13 +51,21 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			ActionBarHomeButton.Click += (s, e) => OnHomeClick ();
 			ActionBarMenu = ActionBarMenu ?? new ActionBarMenu (this);
 			pushReceiver = new PushMessageReceiver (this);
+		}
+
+		/// <summary>
+		/// The screen in front takes the push messages that arrive while the app is open.
+		/// </summary>
+		protected override void OnResume ()
+		{
+			base.OnResume ();
 			LocalBroadcastManager.GetInstance (this).RegisterReceiver (pushReceiver, new IntentFilter (ConstKeys.GCM_ACTIVITY_MESSAGE_FILTER));
 		}
 
-		protected override void OnDestroy ()
+		protected override void OnPause ()
 		{
 			LocalBroadcastManager.GetInstance (this).UnregisterReceiver (pushReceiver);
-			base.OnDestroy ();
+			base.OnPause ();
 		}
 
 		protected virtual void SetContentView ()
@@ -124,7 +133,13 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		/// </summary>
 		public void HandlePushMessage (PushNotificationMessage message)
 		{
-			throw new NotImplementedException ("Push messages");
+			if (message.MessageType == PushNotificationMessageType.PublisherMessage) {
+				AlertMessage.Create (this, Factory.Configuration.GetConfig ().ApplicationTitle, message.MessageContent).Start ();
+				return;
+			}
+			var issue = int.TryParse (message.MessageContent, out var id) ? Factory.Issues.ById (id) : null;
+			if (message.MessageType == PushNotificationMessageType.IssuePublished && issue != null)
+				GoTo (ViewModelFactory.CreateViewIssueNavItem (new IssueViewModel (issue, Factory, false), true));
 		}
 
 		/// <summary>
@@ -141,9 +156,10 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
 			public override void OnReceive (Context context, Intent intent)
 			{
+				var type = intent.GetStringExtra (ConstKeys.MESSAGE_TYPE_KEY);
 				activity.HandlePushMessage (new PushNotificationMessage {
-					MessageType = intent.GetStringExtra (ConstKeys.MESSAGE_TYPE_KEY),
-					MessageContent = intent.GetStringExtra (ConstKeys.MESSAGE_VALUE_KEY) ?? intent.GetStringExtra (ConstKeys.MESSAGE_TEXT_KEY),
+					MessageType = type,
+					MessageContent = intent.GetStringExtra (type == PushNotificationMessageType.PublisherMessage ? ConstKeys.MESSAGE_TEXT_KEY : ConstKeys.MESSAGE_VALUE_KEY),
 					ReceiveTime = DateTime.Now,
 				});
 			}

@@ -77,7 +77,13 @@ namespace StandIn
 		/// </summary>
 		public static Application Boot (string dataDir, Assembly app)
 		{
-			Run (() => { foreach (var activity in Stack.ToList ()) activity.OnDestroy (); });
+			Run (() => {
+				foreach (var activity in Enumerable.Reverse (Stack.ToList ())) {
+					if (Pause (activity))
+						activity.OnStop ();
+					activity.OnDestroy ();
+				}
+			});
 			Settle (50);
 			lock (news) {
 				Stack.Clear (); Dialogs.Clear (); Notifications.Clear (); Crashes.Clear (); news.Clear (); Granted.Clear ();

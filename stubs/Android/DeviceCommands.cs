@@ -201,7 +201,7 @@ namespace StandIn
 				var service = (Android.Gms.Gcm.GcmListenerService)Activator.CreateInstance (type);
 				service.OnCreate ();
 				service.OnMessageReceived ("gcm", bundle);
-			}).ContinueWith (t => Crash (t.Exception.InnerException), TaskContinuationOptions.OnlyOnFaulted);
+			}).ContinueWith (t => { if (t.IsFaulted) Crash (t.Exception.InnerException); });
 		}
 
 		/// <summary>
@@ -248,7 +248,7 @@ namespace StandIn
 					text.AppendLine ("permission request: " + string.Join (", ", permissionRequest.Value.Permissions.Distinct ()) + " (allow or deny)");
 				lock (news)
 					foreach (var n in Notifications)
-						text.AppendLine ("notification " + n.Key + ": \"" + n.Value.Title + "\" \"" + n.Value.Text + "\"");
+						text.AppendLine ("notification " + n.Key + ": \"" + n.Value.Title + "\" \"" + n.Value.Text.Replace ("\n", "\\n") + "\"");
 			});
 			foreach (var line in News ())
 				text.AppendLine (line);
