@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Content.PM;
@@ -24,7 +25,7 @@ namespace Android.App
 		public bool MainLauncher { get; set; }
 		public string Icon { get; set; }
 		public string Theme { get; set; }
-		public ScreenOrientation ScreenOrientation { get; set; }
+		public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
 		public ConfigChanges ConfigurationChanges { get; set; }
 	}
 
@@ -82,7 +83,15 @@ namespace Android.App
 		public Intent Intent { get; set; }
 		public Window Window { get; } = new Window ();
 		public virtual ActionBar ActionBar { get; } = new ActionBar ();
-		public ScreenOrientation RequestedOrientation { get; set; }
+		ScreenOrientation? requestedOrientation;
+
+		/// <summary>
+		/// The orientation the activity asks for; by default its attribute's.
+		/// </summary>
+		public ScreenOrientation RequestedOrientation {
+			get { return requestedOrientation ?? GetType ().GetCustomAttribute<ActivityAttribute> ()?.ScreenOrientation ?? ScreenOrientation.Unspecified; }
+			set { requestedOrientation = value; }
+		}
 		public bool IsFinishing { get; internal set; }
 		public MenuInflater MenuInflater => new MenuInflater (this);
 		public LayoutInflater LayoutInflater => new LayoutInflater (this);

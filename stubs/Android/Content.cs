@@ -101,7 +101,6 @@ namespace Android.Content
 		public Intent PutExtra (string name, Android.OS.IParcelable value) { Extras.Put (name, value); return this; }
 		public string GetStringExtra (string name) => Extras.GetString (name);
 		public int GetIntExtra (string name, int defaultValue) => Extras.GetInt (name, defaultValue);
-		public bool GetBooleanExtra (string name, bool defaultValue) => Extras.GetBoolean (name, defaultValue);
 		public Intent SetType (string type) { MimeType = type; return this; }
 		public ActivityFlags Flags { get; private set; }
 		public Intent AddFlags (ActivityFlags flags) { Flags |= flags; return this; }

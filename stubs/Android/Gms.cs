@@ -60,17 +60,21 @@ namespace GCM.Client
 
 namespace Android.Text
 {
+	/// <summary>
+	/// The app uses nothing of this namespace but its name.
+	/// </summary>
 	public static class TextUtils
 	{
-		public static bool IsEmpty (string str) => string.IsNullOrEmpty (str);
 	}
 }
 
 namespace Android.Provider
 {
+	/// <summary>
+	/// The app uses nothing of this namespace but its name.
+	/// </summary>
 	public static class MediaStore
 	{
-		public const string ExtraOutput = "output";
 	}
 }
 

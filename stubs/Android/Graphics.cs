@@ -53,8 +53,7 @@ namespace Android.Graphics
 		internal Bitmap (int width, int height) { Width = width; Height = height; }
 		public int Width { get; }
 		public int Height { get; }
-		public bool IsRecycled { get; private set; }
-		public void Recycle () { IsRecycled = true; }
+		public void Recycle () { }
 		public override string ToString () => Width + "x" + Height;
 	}
 

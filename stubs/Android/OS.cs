@@ -31,8 +31,6 @@ namespace Android.OS
 	/// </summary>
 	public class Handler : Java.Lang.Object
 	{
-		public bool Post (Action action) { Device.Post (action); return true; }
-
 		public bool PostDelayed (Action action, long delayMillis)
 		{
 			System.Threading.Tasks.Task.Delay ((int)delayMillis).ContinueWith (t => Device.Post (action));

@@ -51,7 +51,6 @@ namespace Android.Support.V4.App
 
 		public FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
 		public Fragment FindFragmentById (int id) => Fragments.LastOrDefault (f => f.Id == id);
-		public Fragment FindFragmentByTag (string tag) => Fragments.LastOrDefault (f => f.Tag == tag);
 
 		internal View Attach (Fragment fragment, int id, string tag, ViewGroup container)
 		{
@@ -106,7 +105,6 @@ namespace Android.Support.V4.App
 		public FragmentTransaction Add (int containerViewId, Fragment fragment, string tag) { steps.Add (() => manager.Add (containerViewId, fragment, tag)); return this; }
 		public FragmentTransaction Hide (Fragment fragment) { steps.Add (() => manager.SetHidden (fragment, true)); return this; }
 		public FragmentTransaction Show (Fragment fragment) { steps.Add (() => manager.SetHidden (fragment, false)); return this; }
-		public FragmentTransaction Remove (Fragment fragment) { steps.Add (() => manager.Detach (fragment)); return this; }
 
 		public FragmentTransaction Replace (int containerViewId, Fragment fragment, string tag)
 		{
@@ -191,17 +189,21 @@ namespace Android.Support.V4.Content
 
 namespace Android.Support.V4.View
 {
-	public static class MenuItemCompat
+	/// <summary>
+	/// The app uses nothing of this namespace but its name.
+	/// </summary>
+	public static class ViewCompat
 	{
-		public static Android.Views.View GetActionView (IMenuItem item) => item.ActionView;
 	}
 }
 
 namespace Android.Support.V4.Widget
 {
-	public class DrawerLayout : ViewGroup
+	/// <summary>
+	/// The app uses nothing of this namespace but its name.
+	/// </summary>
+	public static class ViewDragHelper
 	{
-		public DrawerLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 	}
 }
 

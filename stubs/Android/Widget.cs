@@ -53,11 +53,6 @@ namespace Android.Widget
 		public void SetHeight (int pixels) { }
 	}
 
-	public class EditText : TextView
-	{
-		public EditText (Context context, IAttributeSet attrs) : base (context, attrs) { }
-	}
-
 	public class Button : TextView
 	{
 		public Button (Context context) : base (context) { }
@@ -268,7 +263,6 @@ namespace Android.Widget
 		public event EventHandler Completion;
 		public void SetMediaController (MediaController controller) { }
 		public void SetVideoPath (string path) { VideoPath = path; }
-		public void SetVideoURI (Android.Net.Uri uri) { VideoPath = uri.ToString (); }
 		public void Start () { IsPlaying = true; }
 		public void StopPlayback () { IsPlaying = false; Completion?.Invoke (this, EventArgs.Empty); }
 	}
@@ -302,7 +296,6 @@ namespace Android.Webkit
 		public void SetWebViewClient (WebViewClient webViewClient) { client = webViewClient; }
 		public void LoadUrl (string url) { Url = url; Data = null; Scripts.Clear (); Loaded (); }
 		public void LoadData (string data, string mimeType, string encoding) { Url = "about:blank"; Data = data; Scripts.Clear (); Loaded (); }
-		public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) { LoadData (data, mimeType, encoding); }
 		public void EvaluateJavascript (string script, IValueCallback resultCallback) { Scripts.Add (script); }
 		void Loaded () { var c = client; Device.Post (() => c?.OnPageFinished (this, Url)); }
 	}

@@ -33,7 +33,6 @@ namespace US.Feras.Ecogallery
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-		public int SelectedItemPosition { get; private set; }
 
 		/// <summary>
 		/// Shows a view for each item of the adapter.
@@ -52,7 +51,6 @@ namespace US.Feras.Ecogallery
 
 		public void SetSelection (int position)
 		{
-			SelectedItemPosition = position;
 			ItemSelected?.Invoke (this, new ItemSelectedEventArgs (position));
 		}
 
