@@ -266,13 +266,15 @@ namespace Android.Content.Res
 	}
 
 	/// <summary>
-	/// Reads the app's assets from the device's assets folder.
+	/// Reads the app's assets from the device's assets folder; a file of the same name in the
+	/// data folder's assets folder stands in for one, e.g. a configuration naming another server.
 	/// </summary>
 	public class AssetManager : Java.Lang.Object
 	{
 		public Stream Open (string fileName)
 		{
-			return File.OpenRead (Path.Combine (Device.AssetsDir, fileName));
+			var replacement = Path.Combine (Device.DataDir, "assets", fileName);
+			return File.OpenRead (File.Exists (replacement) ? replacement : Path.Combine (Device.AssetsDir, fileName));
 		}
 	}
 }

@@ -23,7 +23,6 @@ namespace TorritixPrintStand.Tests
 			var dir = Path.Combine (Path.GetTempPath (), "printstand-tests", Guid.NewGuid ().ToString ("N"));
 			Directory.CreateDirectory (dir);
 			File.WriteAllLines (Path.Combine (dir, "device.properties"), settings);
-			Device.AssetsDir = Path.Combine (AppContext.BaseDirectory, "Assets");
 			Device.Boot (dir, typeof (SplashScreen).Assembly);
 			return dir;
 		}
@@ -38,16 +37,9 @@ namespace TorritixPrintStand.Tests
 				dir = Boot ();
 			else
 				Device.Boot (dir, typeof (SplashScreen).Assembly);
-			var assets = Path.Combine (dir, "assets");
-			var original = Path.Combine (AppContext.BaseDirectory, "Assets");
-			foreach (var file in Directory.GetFiles (original, "*", SearchOption.AllDirectories)) {
-				var copy = Path.Combine (assets, Path.GetRelativePath (original, file));
-				Directory.CreateDirectory (Path.GetDirectoryName (copy));
-				File.Copy (file, copy, true);
-			}
-			var config = Path.Combine (assets, ConfigurationService.AssetName);
-			File.WriteAllText (config, File.ReadAllText (config).Replace ("http://127.0.0.1:8077/", serverUrl));
-			Device.AssetsDir = assets;
+			Directory.CreateDirectory (Path.Combine (dir, "assets"));
+			var config = File.ReadAllText (Path.Combine (Device.AssetsDir, ConfigurationService.AssetName));
+			File.WriteAllText (Path.Combine (dir, "assets", ConfigurationService.AssetName), config.Replace ("http://127.0.0.1:8077/", serverUrl));
 			return new ServiceFactory { FilesDir = Path.Combine (dir, "files"), Strings = new Strings () };
 		}
 
