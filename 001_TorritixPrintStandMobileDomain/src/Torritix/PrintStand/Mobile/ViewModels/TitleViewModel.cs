@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Torritix.PrintStand.Mobile.Domain;
@@ -10,7 +11,7 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 	/// </summary>
 	public class TitleViewModel : IViewModel
 	{
-		Issue lastIssue;
+		List<Issue> issues;
 
 		public TitleViewModel (IServiceFactory factory, Publication title)
 		{
@@ -23,14 +24,14 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 		public string TitleName => Title.Name;
 		public string TitleDescription => Title.Description;
 
-		public Issue LastIssue => lastIssue ?? (lastIssue = Factory.Issues.ForPublication (Title.Id).FirstOrDefault ());
+		/// <summary>
+		/// The title's issues, newest first, read once.
+		/// </summary>
+		List<Issue> Issues => issues ?? (issues = Factory.Issues.ForPublication (Title.Id));
 
-		public string IssuesCountLabel {
-			get {
-				int count = Factory.Issues.ForPublication (Title.Id).Count;
-				return count == 1 ? "1 issue" : count + " issues";
-			}
-		}
+		public Issue LastIssue => Issues.FirstOrDefault ();
+
+		public string IssuesCountLabel => Issues.Count == 1 ? "1 issue" : Issues.Count + " issues";
 
 		public string LastPublishedDateLabel => LastIssue == null ? "" : "Last published " + LastIssue.PublishedDate.ToString ("d MMM yyyy");
 
