@@ -79,6 +79,7 @@ namespace Android.App
 		internal Result ResultCode = Result.Canceled;
 		internal Intent ResultData;
 		internal bool Resumed;
+		internal int Process = Device.Process;
 
 		public Intent Intent { get; set; }
 		public Window Window { get; } = new Window ();
@@ -125,7 +126,7 @@ namespace Android.App
 		public virtual void SetContentView (View view) { Content = view; }
 		public virtual View FindViewById (int id) => Content?.FindViewById (id);
 		public T FindViewById<T> (int id) where T : View => (T)FindViewById (id);
-		public void RunOnUiThread (Action action) { Device.RunOnUiThread (action); }
+		public void RunOnUiThread (Action action) { Device.RunOnUiThread (() => { if (Process == Device.Process) action (); }); }
 		public void Finish () { Device.Finish (this); }
 
 		/// <summary>

@@ -42,6 +42,10 @@ namespace StandIn
 		public static string PackageName { get; private set; }
 		public static string GcmToken { get; private set; }
 		public static bool InForeground { get; private set; }
+		/// <summary>
+		/// Counts boots: the work of an activity of an earlier boot is dropped, as its process is gone.
+		/// </summary>
+		internal static int Process;
 		public static Orientation Orientation { get; private set; }
 		public static readonly HashSet<string> Granted = new HashSet<string> ();
 		public static readonly List<Activity> Stack = new List<Activity> ();
@@ -77,6 +81,7 @@ namespace StandIn
 		/// </summary>
 		public static Application Boot (string dataDir, Assembly app)
 		{
+			Process++;
 			Run (() => {
 				foreach (var activity in Enumerable.Reverse (Stack.ToList ())) {
 					if (Pause (activity))
@@ -270,6 +275,8 @@ namespace StandIn
 				return;
 			}
 			Post (() => {
+				if ((from as Activity)?.Process < Process)
+					return;
 				var open = (intent.Flags & ActivityFlags.ClearTop) != 0 ? Stack.LastOrDefault (a => !a.IsFinishing && a.GetType () == intent.Type) : null;
 				if (open == null)
 					Create (intent, from as Activity, requestCode, null);

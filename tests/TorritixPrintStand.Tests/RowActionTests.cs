@@ -33,8 +33,8 @@ namespace TorritixPrintStand.Tests
 			Device.Tap ("cancel_download_button");
 
 			server.Delay = 0;
+			TestDevice.WaitFor<IssueDetailActivity> ();
 			Assert.True (Shows ("Button \"DOWNLOAD\""));
-			Assert.IsNotType<IssueViewerActivity> (Device.Top);
 			Assert.Null (ServiceFactory.Instance.Issues.ById (101).DownloadedVersion);
 		}
 
