@@ -8,7 +8,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 {
 	/// <summary>
 	/// An issue's contents, downloaded first when missing; picking an entry opens the issue at its
-	/// page, or the issue's grid when it is not downloaded.
+	/// page, or the issue's detail screen when it is not downloaded.
 	/// </summary>
 	[Activity (Label = "ContentsActivity", Theme = "@style/TorriTix.Theme.Light")]
 	public class ContentsActivity : ModelBaseActionBarActivity<IssueViewModel>, IMWNavigationPage

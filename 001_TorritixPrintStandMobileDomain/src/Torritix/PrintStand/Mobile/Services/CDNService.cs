@@ -101,8 +101,7 @@ namespace Torritix.PrintStand.Mobile.Services
 				if (issue.HasTextView)
 					items.Add (StorageService.ItemName (issue, IssueFileItemTypes.ArticleText));
 				if (includeMedia)
-					items.AddRange (annotations.Where (a => a.Type == OverlayType.Video.ToString ())
-						.Select (a => "issues/" + issue.Id + "/videos/" + a.ExtractData<Domain.Annotations.VideoAnnotation> ().FileName));
+					items.AddRange (IssueService.Videos (annotations).Select (v => StorageService.VideoName (issue, v.FileName)));
 				for (int i = 0; i < items.Count; i++) {
 					int done = i;
 					await Fetch (items [i], cancel.Token, part => Report (token, (int)((done + part) * 100 / items.Count)));

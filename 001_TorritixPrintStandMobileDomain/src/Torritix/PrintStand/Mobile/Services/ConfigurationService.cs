@@ -1,4 +1,5 @@
 using System.IO;
+using Android.Content;
 using Newtonsoft.Json;
 using Torritix.PrintStand.Mobile.Domain;
 
@@ -8,13 +9,23 @@ namespace Torritix.PrintStand.Mobile.Services
 	{
 		public const string AssetName = "Configuration.json";
 
+		TorritixConfiguration config;
+		Context readFrom;
+
 		/// <summary>
-		/// Reads the configuration asset anew on each call.
+		/// Reads the configuration asset once each time the app starts: its assets do not change
+		/// while it runs.
 		/// </summary>
 		public TorritixConfiguration GetConfig ()
 		{
-			using (var reader = new StreamReader (TorritixApp.Context.Assets.Open (AssetName)))
-				return JsonConvert.DeserializeObject<TorritixConfiguration> (reader.ReadToEnd ());
+			lock (this) {
+				if (readFrom != TorritixApp.Context) {
+					using (var reader = new StreamReader (TorritixApp.Context.Assets.Open (AssetName)))
+						config = JsonConvert.DeserializeObject<TorritixConfiguration> (reader.ReadToEnd ());
+					readFrom = TorritixApp.Context;
+				}
+				return config;
+			}
 		}
 	}
 

@@ -62,7 +62,12 @@ namespace Torritix.PrintStand.Mobile.Services
 
 		public IEnumerable<VideoAnnotation> GetVideos (Issue issue)
 		{
-			return GetAnnotations (issue).Where (a => a.Type == OverlayType.Video.ToString ()).Select (a => a.ExtractData<VideoAnnotation> ()).ToList ();
+			return Videos (GetAnnotations (issue)).ToList ();
+		}
+
+		public static IEnumerable<VideoAnnotation> Videos (IEnumerable<Annotation> annotations)
+		{
+			return annotations.Where (a => a.Type == OverlayType.Video.ToString ()).Select (a => a.ExtractData<VideoAnnotation> ());
 		}
 	}
 }

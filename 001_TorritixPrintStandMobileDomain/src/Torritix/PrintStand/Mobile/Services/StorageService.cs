@@ -44,9 +44,17 @@ namespace Torritix.PrintStand.Mobile.Services
 			return Path.Combine (factory.FilesDir, ItemName (issue, type));
 		}
 
+		/// <summary>
+		/// A video's name on the server and on the device, e.g. "issues/7/videos/intro.mp4".
+		/// </summary>
+		public static string VideoName (Issue issue, string fileName)
+		{
+			return "issues/" + issue.Id + "/videos/" + fileName;
+		}
+
 		public string GetVideoPath (Issue issue, string fileName)
 		{
-			return Path.Combine (IssuesRootDirectory, issue.Id.ToString (), "videos", fileName);
+			return Path.Combine (factory.FilesDir, VideoName (issue, fileName));
 		}
 
 		/// <summary>
@@ -56,7 +64,7 @@ namespace Torritix.PrintStand.Mobile.Services
 		{
 			foreach (var type in new [] { IssueFileItemTypes.Pdf, IssueFileItemTypes.Annotations, IssueFileItemTypes.Contents, IssueFileItemTypes.ArticleText })
 				File.Delete (GetIssueItemPath (issue, type, 1));
-			var videos = Path.GetDirectoryName (GetVideoPath (issue, "v"));
+			var videos = GetVideoPath (issue, string.Empty);
 			if (Directory.Exists (videos))
 				Directory.Delete (videos, true);
 		}
