@@ -39,13 +39,14 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			}
 
 			/// <summary>
-			/// Brings the screen's activity to the front, closing those above it, or starts it.
-			/// Screens without an activity start nothing.
+			/// Brings the screen's open activity to the front, closing those above it, or starts it;
+			/// renew starts it anew, so it reads its new view model. Screens without an activity
+			/// start nothing.
 			/// </summary>
-			public void Start ()
+			public void Start (bool renew = false)
 			{
 				if (activities.TryGetValue (item.Screen, out var type))
-					context.StartActivity (new Intent (context, type).AddFlags (ActivityFlags.ClearTop | ActivityFlags.SingleTop));
+					context.StartActivity (new Intent (context, type).AddFlags (renew ? ActivityFlags.ClearTop : ActivityFlags.ClearTop | ActivityFlags.SingleTop));
 			}
 		}
 	}

@@ -265,8 +265,8 @@ namespace StandIn
 
 		/// <summary>
 		/// Starts the intent's activity once the caller's work is done; an intent without one goes
-		/// to an app outside. With ClearTop an open activity of the class comes to the front and
-		/// those above it finish.
+		/// to an app outside. With ClearTop an open activity of the class and those above it finish
+		/// and the activity is made anew; with SingleTop too, the open one stays in front.
 		/// </summary>
 		internal static void StartActivity (Context from, Intent intent, int requestCode)
 		{
@@ -278,10 +278,11 @@ namespace StandIn
 				if ((from as Activity)?.Process < Process)
 					return;
 				var open = (intent.Flags & ActivityFlags.ClearTop) != 0 ? Stack.LastOrDefault (a => !a.IsFinishing && a.GetType () == intent.Type) : null;
-				if (open == null)
+				bool keep = open != null && (intent.Flags & ActivityFlags.SingleTop) != 0;
+				var closing = Stack.Skip (open == null ? Stack.Count : Stack.IndexOf (open) + (keep ? 1 : 0)).Reverse ().ToList ();
+				if (!keep)
 					Create (intent, from as Activity, requestCode, null);
-				else
-					Stack.Skip (Stack.IndexOf (open) + 1).Reverse ().ToList ().ForEach (Finish);
+				closing.ForEach (Finish);
 			});
 		}
 

@@ -4,6 +4,7 @@ using System.Linq;
 using StandIn;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel;
 using Torritix.PrintStand.Mobile.Services;
+using Torritix.PrintStand.Mobile.ViewModels;
 using Xunit;
 
 namespace TorritixPrintStand.Tests
@@ -64,6 +65,41 @@ namespace TorritixPrintStand.Tests
 			Assert.True (Device.WaitFor (() => Device.Dialogs.Count == 1));
 			Assert.Equal ("Hello reader", Device.Dialogs [0].Message);
 			Assert.Empty (Device.Notifications);
+		}
+
+		[Fact]
+		public void InTheReaderAnIssueMessageOpensThatIssueInstead ()
+		{
+			TestDevice.PickTitle (1);
+			Device.Item ("item_payment_options", 0);
+			TestDevice.WaitFor<IssueViewerActivity> ();
+			Device.Back ();
+			TestDevice.WaitFor<IssuesGridActivity> ();
+			Device.Back ();
+			TestDevice.PickTitle (0);
+			var reader = TestDevice.DownloadFeatured (false);
+
+			Push ("IssuePublished", "201", "Harbour Monthly November is out");
+
+			Assert.True (Device.WaitFor (() => Device.Top != reader && Device.Describe ().Contains ("MWPdfViewCtrl page 1 of 2")), Device.Describe ());
+			Assert.Equal (201, ((PdfViewModel)TorritixApp.AppRouter.Current.ViewModel).Issue.Id);
+		}
+
+		[Fact]
+		public void AMessageOpenedFromTheBackgroundReachesTheOpenGrid ()
+		{
+			using (var oneTitle = new ContentServer (TestDevice.OneTitleCatalog (0))) {
+				TestDevice.Launch (oneTitle.Url);
+				Device.Answer (true);
+				TestDevice.WaitFor<IssuesGridActivity> ();
+				Device.Home ();
+				Push ("PublisherMessage", "", "Frost tonight");
+
+				Device.OpenNotification (1);
+
+				Assert.True (Device.WaitFor (() => Device.Dialogs.Count == 1));
+				Assert.Equal ("Frost tonight", Device.Dialogs [0].Message);
+			}
 		}
 
 		[Fact]

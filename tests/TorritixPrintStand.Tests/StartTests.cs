@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using StandIn;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
@@ -35,11 +33,8 @@ namespace TorritixPrintStand.Tests
 		[Fact]
 		public void OneTitleOpensItsGrid ()
 		{
-			var catalog = Path.Combine (Path.GetTempPath (), "printstand-tests", Guid.NewGuid ().ToString ("N"));
-			Directory.CreateDirectory (catalog);
-			File.WriteAllText (Path.Combine (catalog, "catalog.json"), new JArray (JArray.Parse (File.ReadAllText (Path.Combine (TestDevice.SampleCatalog, "catalog.json")))[1]).ToString ());
 			server.Dispose ();
-			server = new ContentServer (catalog);
+			server = new ContentServer (TestDevice.OneTitleCatalog (1));
 			TestDevice.Launch (server.Url);
 			Device.Answer (true);
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Android.App;
+using Newtonsoft.Json.Linq;
 using StandIn;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel;
 using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
@@ -60,11 +61,30 @@ namespace TorritixPrintStand.Tests
 		{
 			Launch (serverUrl, dir);
 			Device.Answer (true);
+			return PickTitle (title);
+		}
+
+		/// <summary>
+		/// Opens the grid of a title of the title list in front.
+		/// </summary>
+		public static IssuesGridActivity PickTitle (int title)
+		{
 			WaitFor<TitleListActivity> ();
 			Device.Item ("titlesList", title);
 			var grid = WaitFor<IssuesGridActivity> ();
 			Assert.True (Device.WaitFor (() => grid.Model.ItemsCount > 0 && Device.Describe ().Contains ("item_payment_options 1 items")));
 			return grid;
+		}
+
+		/// <summary>
+		/// A catalog folder holding only the sample catalog's title at the given index.
+		/// </summary>
+		public static string OneTitleCatalog (int title)
+		{
+			var catalog = Path.Combine (Path.GetTempPath (), "printstand-tests", Guid.NewGuid ().ToString ("N"));
+			Directory.CreateDirectory (catalog);
+			File.WriteAllText (Path.Combine (catalog, "catalog.json"), new JArray (JArray.Parse (File.ReadAllText (Path.Combine (SampleCatalog, "catalog.json")))[title]).ToString ());
+			return catalog;
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using Android.App;
 using Android.Support.V4.App;
 using Torritix.PrintStand.Mobile.Domain;
@@ -10,9 +11,24 @@ namespace Torritix.PrintStand.Mobile.Services
 	/// </summary>
 	public class MWRouterMonoDroid : MWRouter
 	{
+		bool renew;
+
 		public static MWRouterMonoDroid Create ()
 		{
 			return new MWRouterMonoDroid ();
+		}
+
+		/// <summary>
+		/// A screen that takes another view model than the one it shows is started anew.
+		/// </summary>
+		public override MWNavItem[] GoTo (MWNavItem navItem, bool animated = true, object context = null)
+		{
+			renew = screenStack.FirstOrDefault (p => p == navItem)?.ViewModel != navItem.ViewModel;
+			try {
+				return base.GoTo (navItem, animated, context);
+			} finally {
+				renew = false;
+			}
 		}
 
 		/// <summary>
@@ -31,7 +47,7 @@ namespace Torritix.PrintStand.Mobile.Services
 			if (item == null)
 				activity?.FinishAffinity ();
 			else
-				ScreenFactory.Create (item, activity ?? TorritixApp.Context).Start ();
+				ScreenFactory.Create (item, activity ?? TorritixApp.Context).Start (renew);
 		}
 
 		public void ShowNetworkConnectionIsNeeded (FragmentActivity activity)
