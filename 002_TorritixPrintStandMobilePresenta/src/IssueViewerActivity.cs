@@ -158,7 +158,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
             // A null intent means the text view closed without picking a page. Without a "page"
             // extra, page 1 is used.
             if (requestCode == 2 && data != null) {
-                model.ChangePage(this, data.GetIntExtra("page", 1));
+                ChangePageWithOverlays(data.GetIntExtra("page", 1), true);
             }
         }
 
@@ -178,6 +178,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
             // raised.
             if(e.Item != null && e.Item.PageNumber != model.CurrentPage) {
                 model.ChangePage(e, e.Item.PageNumber);
+                ChangePageWithOverlays(e.Item.PageNumber, false);
             }
         }
 
@@ -361,7 +362,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
             }
             else if (e.LinkType == PdfLinkTypes.GoToPage) {
                 // LinkData for a page jump holds the page number as text.
-                model.ChangePage(this, Int32.Parse(e.LinkData));
+                ChangePageWithOverlays(Int32.Parse(e.LinkData), true);
             }
         }
         private OverlayFactoryDroid GetTappedOverlay(EventArgs e)

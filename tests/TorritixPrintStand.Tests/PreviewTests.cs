@@ -13,14 +13,11 @@ namespace TorritixPrintStand.Tests
 		readonly ContentServer server = new ContentServer (TestDevice.SampleCatalog);
 
 		/// <summary>
-		/// The newest issue of the first title is downloaded, and its grid in front again.
+		/// The grid of the first title, its newest issue not downloaded.
 		/// </summary>
 		public PreviewTests ()
 		{
 			TestDevice.OpenGrid (server.Url, 0);
-			TestDevice.DownloadFeatured (false);
-			Device.Back ();
-			TestDevice.WaitFor<IssuesGridActivity> ();
 		}
 
 		public void Dispose ()
@@ -52,6 +49,9 @@ namespace TorritixPrintStand.Tests
 		[Fact]
 		public void TheContentsScreenOpensTheReaderAtThePickedPage ()
 		{
+			TestDevice.DownloadFeatured (false);
+			Device.Back ();
+			TestDevice.WaitFor<IssuesGridActivity> ();
 			Device.Tap ("button_toc");
 			TestDevice.WaitFor<ContentsActivity> ();
 			Assert.True (Device.WaitFor (() => Device.Describe ().Contains ("toc_list 4 items")));

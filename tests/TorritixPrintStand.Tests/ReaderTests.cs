@@ -58,6 +58,7 @@ namespace TorritixPrintStand.Tests
 			Device.Tap ("action_bar_home");
 			Device.Item ("toc_list", 2);
 			AtPage (3);
+			Assert.True (Device.WaitFor (() => Device.Describe ().Contains ("HtmlAnnotationView Tram line opens 12 December")));
 		}
 
 		[Fact]
@@ -117,6 +118,7 @@ namespace TorritixPrintStand.Tests
 
 			TestDevice.WaitFor<IssueViewerActivity> ();
 			AtPage (3);
+			Assert.True (Device.WaitFor (() => Device.Describe ().Contains ("HtmlAnnotationView Tram line opens 12 December")));
 			Assert.Equal ("SepiaStyle", ServiceFactory.Instance.SharedPreferences.StringForKey ("TextViewStyle"));
 		}
 	}

@@ -39,6 +39,18 @@ namespace TorritixPrintStand.Tests
 		}
 
 		[Fact]
+		public void AFinishedDownloadTurnsTheRowToRead ()
+		{
+			TestDevice.OpenGrid (server.Url, 0);
+			TestDevice.DownloadFeatured (false);
+
+			Device.Back ();
+
+			TestDevice.WaitFor<IssuesGridActivity> ();
+			Assert.True (Shows ("Button \"READ\""));
+		}
+
+		[Fact]
 		public void OfflineADownloadIsRefused ()
 		{
 			TestDevice.OpenGrid (server.Url, 0);

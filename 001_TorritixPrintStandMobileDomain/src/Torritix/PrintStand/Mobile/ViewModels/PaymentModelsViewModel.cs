@@ -25,24 +25,30 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 
 		public void RefreshPaymentModels ()
 		{
-			var stored = ViewModelFactory.Factory.Issues.ById (issue.Id) ?? issue;
-			PaymentModelActionType action = stored.DownloadedVersion != null ? PaymentModelActionType.READ
-				: stored.IsFree || stored.IsPurchased ? PaymentModelActionType.DOWNLOAD : PaymentModelActionType.BUY;
-			DisplayedPaymentModels = new List<ItemPaymentViewModel> { new ItemPaymentViewModel (stored, action) };
+			DisplayedPaymentModels = new List<ItemPaymentViewModel> { new ItemPaymentViewModel (ViewModelFactory.Factory.Issues.ById (issue.Id) ?? issue) };
 			PropertyChanged?.Invoke (this, new PropertyChangedEventArgs ("DisplayedPaymentModels"));
 		}
 	}
 
 	public class ItemPaymentViewModel
 	{
-		public ItemPaymentViewModel (Issue issue, PaymentModelActionType action)
+		public ItemPaymentViewModel (Issue issue)
 		{
 			Issue = issue;
-			Action = action;
 		}
 
 		public Issue Issue { get; }
-		public PaymentModelActionType Action { get; }
+
+		/// <summary>
+		/// Read from the stored issue each time, so a download or purchase that ended since shows.
+		/// </summary>
+		public PaymentModelActionType Action {
+			get {
+				var stored = ViewModelFactory.Factory.Issues.ById (Issue.Id) ?? Issue;
+				return stored.DownloadedVersion != null ? PaymentModelActionType.READ
+					: stored.IsFree || stored.IsPurchased ? PaymentModelActionType.DOWNLOAD : PaymentModelActionType.BUY;
+			}
+		}
 		public PaymentStrategies PaymentStrategy => Issue.PaymentStrategy;
 
 		public PurchaseViewModel ToPurchaseViewModel ()

@@ -41,13 +41,15 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 		}
 
 		/// <summary>
-		/// The issue's preview pages, downloaded first when missing.
+		/// The issue's preview pages and contents, downloaded first when missing.
 		/// </summary>
 		public static PdfViewModel PreviewIssueViewModel (Issue issue)
 		{
 			var preview = new PdfViewModel (Factory, issue, IssueFileItemTypes.Preview);
 			if (preview.IsPreviewPagesEnabled && !System.IO.File.Exists (preview.FilePath))
 				Factory.CDN.DownloadPreviewItem (issue, IssueFileItemTypes.Preview).Wait ();
+			if (preview.IsPreviewPagesEnabled && issue.HasTableOfContents && !System.IO.File.Exists (Factory.Storage.GetIssueItemPath (issue, IssueFileItemTypes.Contents, 1)))
+				Factory.CDN.DownloadPreviewItem (issue, IssueFileItemTypes.Contents).Wait ();
 			return preview;
 		}
 
