@@ -116,8 +116,8 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		public void FindText (string text)
 		{
 			OnTextSearchStarted?.Invoke (this, EventArgs.Empty);
-			SearchText = text;
 			int page = Doc.FindText (text, CurrentPage);
+			SearchText = page > 0 ? text : null;
 			if (page > 0)
 				CurrentPage = page;
 			OnTextSearchEnded?.Invoke (this, EventArgs.Empty);

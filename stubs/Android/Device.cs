@@ -75,6 +75,11 @@ namespace StandIn
 		}
 
 		/// <summary>
+		/// The permissions granted to the app, kept over boots.
+		/// </summary>
+		static string GrantedFile => Path.Combine (DataDir, "granted_permissions");
+
+		/// <summary>
 		/// Powers the device on with dataDir as the app's folder: settings come from
 		/// device.properties there (key=value lines), then the app's Application class is created.
 		/// Whatever ran before is closed first.
@@ -98,6 +103,8 @@ namespace StandIn
 			Orientation = Orientation.Portrait;
 			DataDir = Path.GetFullPath (dataDir);
 			Directory.CreateDirectory (Path.Combine (DataDir, "files"));
+			if (File.Exists (GrantedFile))
+				Granted.UnionWith (File.ReadAllLines (GrantedFile));
 			Online = true;
 			GcmToken = "gcm-" + Guid.NewGuid ().ToString ("N");
 			Android.Content.SharedPreferences.Forget ();

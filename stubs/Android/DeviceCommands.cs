@@ -3,6 +3,7 @@
 // notification) and a text picture of the screen in front.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -79,6 +80,8 @@ namespace StandIn
 		public static void Item (string name, int position)
 		{
 			var view = Find (name) as IItemsView ?? throw new ArgumentException (name + " has no items");
+			if (position < 0 || position >= ((ViewGroup)view).ChildCount)
+				throw new ArgumentException (name + " has no item " + position);
 			Run (() => view.ClickItem (position));
 		}
 
@@ -182,8 +185,10 @@ namespace StandIn
 		{
 			var request = permissionRequest ?? throw new ArgumentException ("No permission request");
 			permissionRequest = null;
-			if (allow)
+			if (allow) {
 				Granted.UnionWith (request.Permissions);
+				File.WriteAllLines (GrantedFile, Granted);
+			}
 			var results = request.Permissions.Select (p => Granted.Contains (p) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied).ToArray ();
 			Run (() => request.Activity.OnRequestPermissionsResult (request.Code, request.Permissions, results));
 		}

@@ -96,13 +96,14 @@ namespace TorritixPrintStand.Tests
 		/// </summary>
 		void ReadAnOutdatedIssue ()
 		{
-			var dir = TestDevice.Boot ();
-			TestDevice.OpenGrid (server.Url, 0, dir);
+			TestDevice.OpenGrid (server.Url, 0);
 			TestDevice.DownloadFeatured (false);
 			var issue = ServiceFactory.Instance.Issues.ById (101);
 			issue.DownloadedVersion = "1.0.0";
 			ServiceFactory.Instance.Issues.Save (issue);
-			TestDevice.OpenGrid (server.Url, 0, dir);
+			TestDevice.Start (server.Url, Device.DataDir);
+			Device.Launch ();
+			TestDevice.PickTitle (0);
 			Assert.True (Shows ("issue_cover_image image 1x1, UPDATED"));
 			Device.Item ("item_payment_options", 0);
 			Assert.Equal ("This issue has been updated. Download the new version?", Device.Dialogs.Single ().Message);

@@ -47,9 +47,9 @@ namespace TorritixPrintStand.Tests
 		/// <summary>
 		/// Starts the app as its user does, up to the permission question.
 		/// </summary>
-		public static void Launch (string serverUrl, string dir = null)
+		public static void Launch (string serverUrl)
 		{
-			Start (serverUrl, dir);
+			Start (serverUrl);
 			Device.Launch ();
 			Assert.True (Device.WaitFor (() => Device.RequestedPermissions != null));
 		}
@@ -57,9 +57,9 @@ namespace TorritixPrintStand.Tests
 		/// <summary>
 		/// Starts the app, allows what it asks and opens the grid of a title of the title list.
 		/// </summary>
-		public static IssuesGridActivity OpenGrid (string serverUrl, int title, string dir = null)
+		public static IssuesGridActivity OpenGrid (string serverUrl, int title)
 		{
-			Launch (serverUrl, dir);
+			Launch (serverUrl);
 			Device.Answer (true);
 			return PickTitle (title);
 		}
