@@ -402,7 +402,8 @@ namespace Torritix.PrintStand.Mobile.Domain
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			// Built from the colours Equals compares, so equal themes hash alike.
+			return string.Join("|", C1, C2, C3, C4, C5, C6, C7, C8, C9, C10, C11, C12, C13, C14, C15, C16, C17, C18, C19).GetHashCode();
 		}
 	}
 	

@@ -53,6 +53,10 @@ namespace TorritixPrintStand.Tests
 			var restarted = new ApplicationSettingsService ();
 			Assert.False (restarted.DownloadIssueOnWifi);
 			Assert.True (restarted.OfflineMode);
+
+			restarted.Reset ();
+			Assert.True (restarted.DownloadIssueOnWifi);
+			Assert.False (restarted.OfflineMode);
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace TorritixPrintStand.Tests
 			Assert.False (FormValidation.IsValidEmail ("reader@example"));
 			Assert.Equal (PasswordScore.Blank, PasswordAdvisor.CheckStrength (""));
 			Assert.Equal (PasswordScore.VeryWeak, PasswordAdvisor.CheckStrength ("Ab1"));
-			Assert.Equal (PasswordScore.Blank, PasswordAdvisor.CheckStrength ("abcd"));
+			Assert.Equal (PasswordScore.VeryWeak, PasswordAdvisor.CheckStrength ("abcd"));
 			Assert.Equal (PasswordScore.Strong, PasswordAdvisor.CheckStrength ("Abcdef1!"));
 			Assert.Equal (PasswordScore.VeryStrong, PasswordAdvisor.CheckStrength ("Abcdefghij1!"));
 		}

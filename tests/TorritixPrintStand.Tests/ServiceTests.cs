@@ -94,6 +94,12 @@ namespace TorritixPrintStand.Tests
 			Assert.Equal ("3 issues", city.IssuesCountLabel);
 			Assert.Equal ("Last published 30 Nov 2026", city.LastPublishedDateLabel);
 			Assert.Equal (101, city.LastIssue.Id);
+
+			foreach (var shown in list.Items)
+				await list.RefreshItemsAsync ();
+			var failing = new TitleListViewModel (new ServiceFactory { FilesDir = Path.Combine (factory.DatabasePath, "files") });
+			await Assert.ThrowsAnyAsync<Exception> (() => failing.RefreshItemsAsync ());
+			Assert.False (failing.IsRefreshing);
 		}
 
 		[Fact]

@@ -30,8 +30,8 @@ namespace Torritix.PrintStand.Mobile.Domain.Annotations
 
 		public override int GetHashCode ()
 		{
-			int filenameHash = this.FileName.GetHashCode ();
-			// A null URL hashes as 1000, so it still gives a stable hash.
+			int filenameHash = this.FileName != null ? this.FileName.GetHashCode () : 0;
+			// A null URL hashes as 1000 and a null file name as 0, so they still give a stable hash.
 			int sourceUrlHash = this.SourceUrl != null ? this.SourceUrl.GetHashCode ():1000;
 
 			return filenameHash + sourceUrlHash;

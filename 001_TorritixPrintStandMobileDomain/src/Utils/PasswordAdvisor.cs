@@ -25,7 +25,8 @@ namespace Torritix.PrintStand.Mobile.Domain.Utils
 			if (Regex.IsMatch (password, @"[a-z]") && Regex.IsMatch (password, @"[A-Z]")) score++;
 			if (Regex.IsMatch (password, @"[!@#\$%\^&\*\?_~\-\(\);\.\+:]+")) score++;
 
-			return (PasswordScore)score;
+			// A password of four or more characters rates at least VeryWeak, like a shorter one.
+			return (PasswordScore)Math.Max(score, (int)PasswordScore.VeryWeak);
 		}
 
 		/// <summary>

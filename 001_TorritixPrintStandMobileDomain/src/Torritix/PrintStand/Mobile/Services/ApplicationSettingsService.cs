@@ -52,8 +52,9 @@ namespace Torritix.PrintStand.Mobile.Services {
 		}
 
 		public void Reset() {
+			EnsureEditor();
 			editor.Clear();
-			editor = null;
+			Commit();
 		}
 
 		public int CurrentTitle {

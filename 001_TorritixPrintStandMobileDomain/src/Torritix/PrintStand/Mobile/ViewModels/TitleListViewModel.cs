@@ -92,11 +92,12 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 			return Task.Factory.StartNew (() => {
 				return RefreshItemsWithChangeCheck(limit, offset);
 			}).ContinueOnCurrentThread ((r) => {
-				// The check always returns true, so Items is always announced.
+				this.IsRefreshing = false;
+				// The check always returns true, so Items is always announced; a failed fetch
+				// throws here, after the refresh has ended.
 				if (r.Result) {
 					SendPropertyChanged("Items");
 				}
-				this.IsRefreshing = false;
 			});
 		}
 		
@@ -123,12 +124,11 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 			TorritixConfiguration config = Factory.Configuration.GetConfig ();
 			var items = Factory.Publications.ForApp (config.ApplicationIdentifier, getSubPubs: false, includeArchivedIssues: false);
 
-			// Refills the existing list in place, so an unfiltered cache pointing at it stays
-			// current; the cache is still cleared because a filtered list would be stale.
-			this.items.Clear ();
-			this.items.AddRange (items.ConvertAll (title => {
+			// A new list takes the old one's place, so a list the UI is reading is never changed
+			// under it; the cache is cleared because it points at the old list.
+			this.items = items.ConvertAll (title => {
 				return new TitleViewModel(Factory, title);
-			}));
+			});
 			ClearCache();
 
 			return true;
