@@ -433,7 +433,8 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
                 itemsHolder.More.Click += OnMoreButtonClick;
             }
 
-            paymentAdapter.SelectedPaymentModel += SelectedPaymentModel;
+            if (paymentAdapter != null)
+                paymentAdapter.SelectedPaymentModel += SelectedPaymentModel;
             
         }
         public void DetachEventHanderls()
@@ -654,16 +655,19 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
 		/// <summary>
 		/// Every row receives every full-issue completion, and only the row showing that issue
-		/// reacts. The progress bar is forced to 100 before the issue is opened.
+		/// reacts. The progress bar is forced to 100 before the issue is opened; a cancelled or
+		/// failed download only ends the row's progress.
 		/// </summary>
 		public void DownloadIssueFinish(object sender, AsyncCompletedEventArgs e)
 		{
-            if (model.Issue.Id == (e.UserState as IssueCDNToken).Issue.Id)
+            if (model != null && model.Issue.Id == (e.UserState as IssueCDNToken).Issue.Id)
             {
 
                 Activity.RunOnUiThread(() =>
                {
                    model.IsIssueDownloading = false;
+                   if (e.Cancelled || e.Error != null)
+                       return;
                    model.IsFirstTimeDownload = true;
 
                    MWNavItem nav = ViewModelFactory.CreateViewIssueNavItem(model,true);
@@ -812,7 +816,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 			{
                 Toast.MakeText(this.Context, String.Join(",", e.Message), ToastLength.Long).Show();
 			}
-			else if (e.Status == PurchaseCompletionStatus.Success)
+			else if (e.Status == PurchaseCompletionStatus.Success && model != null)
 			{
 				var shouldShowGreenCircleTask = model.ShouldShowGreenIndicationCircleAsync(); 
 				paymentViewModel.RefreshPaymentModels();
@@ -829,9 +833,14 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		{
 
 
+			// Reversed as in SetPaymentOption; a row never bound has no payment models.
 			Activity.RunOnUiThread(() =>
 			{
-				paymentViewModel.RefreshPaymentModels();
+				if (paymentViewModel != null)
+				{
+					paymentViewModel.RefreshPaymentModels();
+					paymentViewModel.DisplayedPaymentModels.Reverse();
+				}
 			});
 
 		}
@@ -878,8 +887,11 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 		{
 			try
 			{
-				var size = await model.GetContentSizeAsync();
-				itemsHolder.LastIssueDownloadSize.SetText("{0}: {1}", itemsHolder.IssueDownloadSizeText, size);
+				var sizeModel = model;
+				var size = await sizeModel.GetContentSizeAsync();
+				// A row rebound meanwhile keeps the size of the issue it now shows.
+				if (model == sizeModel)
+					itemsHolder.LastIssueDownloadSize.SetText("{0}: {1}", itemsHolder.IssueDownloadSizeText, size);
 			}
 			catch 
 			{

@@ -47,6 +47,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
         int oldstatusCounter;
         float _startEventY;
         private List<OverlayFactoryDroid> overlays;
+        private int overlayLoads;
         private RelativeLayout overlaysContainer;
         private bool Orientation;
         private VideoPlayer videoPlayer;
@@ -290,7 +291,10 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
         private void DetachEvents()
         {
-            model.PropertyChanged -= PropertyChange;
+            // OnCreate finishes without a model when the current view model is not a PDF one.
+            if (model != null) {
+                model.PropertyChanged -= PropertyChange;
+            }
             OnSearchTextChange = null;
             OnCloseSearchMenu = null;
             if (this.pdfViewControl != null) {
@@ -504,9 +508,9 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
                     // In landscape two pages share one overlay load, so it is skipped when paging
                     // inside the same pair. Reloads are skipped when leaving an even page forward
-                    // (for example 4 to 5) or an odd page back by one (for example 5 to 4); other
-                    // jumps reload.
-                    if (!((lastPage % 2 == 0 && args.To > lastPage) || (lastPage % 2 == 1 && args.To == lastPage - 1)))
+                    // by one (for example 4 to 5) or an odd page back by one (for example 5 to 4);
+                    // other jumps reload.
+                    if (!((lastPage % 2 == 0 && args.To == lastPage + 1) || (lastPage % 2 == 1 && args.To == lastPage - 1)))
                     {
                         ChangePageWithOverlays(args.To, false);
                     }
@@ -537,14 +541,19 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
         private async Task AddOverlays(int pageNumber)
         {
             RemoveOverlays();
+            // A load that a later one overtakes while it awaits stops, so only one adds overlays.
+            int load = ++overlayLoads;
             
             //Get all annotatoins
 
-            annots = await model.GetAnnotationsForCurrentPage(pageNumber);
+            var pageAnnots = await model.GetAnnotationsForCurrentPage(pageNumber);
+            if (load != overlayLoads)
+                return;
+            annots = pageAnnots;
 
             //Check currnet page
 
-            var pageNum = this.annots?.FirstOrDefault()?.Page ?? -1;
+            var pageNum = this.annots?.FirstOrDefault()?.Page ?? pageNumber;
             
             Orientation = this.IsLandscape();
 
@@ -562,6 +571,8 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
                     //Check also next page
                     secondPageAnnotations = await model.GetAnnotationsForCurrentPage(pageNumber + 1);
                 }
+                if (load != overlayLoads)
+                    return;
                 // The second page's annotations are appended, so one overlay list covers the whole
                 // two-page spread.
                 annots.AddRange(secondPageAnnotations);
@@ -610,6 +621,10 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
                 int Start, End;
                 Start = strSource.IndexOf(strStart, 0) + strStart.Length;
                 End = strSource.IndexOf(strEnd, Start);
+                if (End < 0)
+                {
+                    return "";
+                }
                 return strSource.Substring(Start, End - Start);
             }
             else

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Android.Content;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
@@ -59,6 +60,37 @@ namespace TorritixPrintStand.Tests
 			Device.Item ("toc_list", 2);
 			AtPage (3);
 			Assert.True (Device.WaitFor (() => Device.Describe ().Contains ("HtmlAnnotationView Tram line opens 12 December")));
+		}
+
+		[Fact]
+		public void InLandscapeEachSpreadShowsTheOverlaysOfItsTwoPages ()
+		{
+			var issues = ServiceFactory.Instance.Issues;
+			issues.SaveAnnotations (model.Issue, issues.GetAnnotations (model.Issue).FindAll (a => a.Page != 2));
+			Device.Rotate ();
+			Device.Settle ();
+			Assert.DoesNotContain ("Tram line", Device.Describe ());
+
+			Device.Item ("thumbnails", 1);
+			Assert.True (Device.WaitFor (() => Device.Describe ().Contains ("HtmlAnnotationView Tram line")));
+
+			Device.Type ("menu_search", "page 4");
+			Assert.True (Device.WaitFor (() => !Device.Describe ().Contains ("Tram line")));
+			Device.Settle ();
+			Device.Tap ("MWPdfViewCtrl", 200, 160);
+			Assert.Contains ("Started outside the app: android.intent.action.SEND message/rfc822 android.intent.extra.EMAIL=letters@example.com", Device.News ());
+		}
+
+		[Fact]
+		public void AReaderOpenedWithoutAnIssueClosesQuietly ()
+		{
+			Device.Back ();
+			var grid = TestDevice.WaitFor<IssuesGridActivity> ();
+
+			Device.Run (() => grid.StartActivity (new Intent (grid, typeof (IssueViewerActivity))));
+
+			Device.Settle (300);
+			Assert.Same (grid, Device.Top);
 		}
 
 		[Fact]

@@ -33,7 +33,9 @@ namespace TorritixPrintStand.Tests
 			Device.Tap ("cancel_download_button");
 
 			server.Delay = 0;
-			TestDevice.WaitFor<IssueDetailActivity> ();
+			Assert.True (Device.WaitFor (() => !Device.Describe ().Contains ("issue_download_progress")));
+			Device.Settle (300);
+			Assert.IsType<IssuesGridActivity> (Device.Top);
 			Assert.True (Shows ("Button \"DOWNLOAD\""));
 			Assert.Null (ServiceFactory.Instance.Issues.ById (101).DownloadedVersion);
 		}

@@ -35,13 +35,14 @@ namespace Torritix.PrintStand.Mobile.Services
 		}
 
 		/// <summary>
-		/// The annotations of a downloaded issue; page 0 gives those of every page.
+		/// The annotations of a downloaded issue on the given page, or on every page without one; a
+		/// page the issue lacks, such as 0, has none.
 		/// </summary>
-		public List<Annotation> GetAnnotations (Issue issue, int page = 0)
+		public List<Annotation> GetAnnotations (Issue issue, int? page = null)
 		{
-			var records = page == 0
+			var records = page == null
 				? factory.Db (db => db.Table<AnnotationRecord> ().Where (a => a.IssueId == issue.Id).ToList ())
-				: factory.Db (db => db.Table<AnnotationRecord> ().Where (a => a.IssueId == issue.Id && a.Page == page).ToList ());
+				: factory.Db (db => db.Table<AnnotationRecord> ().Where (a => a.IssueId == issue.Id && a.Page == page.Value).ToList ());
 			return records.ConvertAll (a => JsonConvert.DeserializeObject<Annotation> (a.Json));
 		}
 
