@@ -130,7 +130,10 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
                     this.RequestImageDownload();
                 }
 
-                holder.IsDownloaded.Visibility = (await rez).ToViewState();
+                var isDownloaded = (await rez).ToViewState();
+                // A tile rebound meanwhile keeps the indicator of the issue it now shows.
+                if (this.model == model)
+                    holder.IsDownloaded.Visibility = isDownloaded;
                 this.Click += HandleClick;
             }
         }
@@ -180,7 +183,9 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
         public void RequestImageDownload()
         {
-            // Subscribe before requesting so a quick completion is not missed.
+            // Subscribe before requesting so a quick completion is not missed; removed first so a
+            // rebound tile keeps one subscription.
+            model.Factory.CDN.DownloadIssueThumbnailFinished -= OnImageDownloadFinished;
             model.Factory.CDN.DownloadIssueThumbnailFinished += OnImageDownloadFinished;
             this.model.RequestCoverThumbnailDownload();
         }

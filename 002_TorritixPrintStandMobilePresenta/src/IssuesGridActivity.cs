@@ -190,11 +190,10 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
                     if (issueModel != null)
                     {
                         int position = Model.IssueVMS.IndexOf(issueModel);
-                        // GetChildAt indexes visible children, not adapter positions, so this
-                        // matches only while the grid is scrolled to its first row; otherwise the
-                        // cast check below filters out the mismatch or reloads a neighbouring
-                        // cell.
-                        View childView = issuesGridView.GetChildAt(position);
+                        // GetChildAt indexes visible children, not adapter positions, so the
+                        // position is taken relative to the first visible one; a cell scrolled
+                        // out of view is not a child and fails the cast check below.
+                        View childView = issuesGridView.GetChildAt(position - issuesGridView.FirstVisiblePosition);
  
                         if (childView is IssueGridViewItem)
                         {

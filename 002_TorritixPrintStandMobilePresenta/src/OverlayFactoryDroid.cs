@@ -413,9 +413,9 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
             OverlayView.SetX((float)this.X);
             OverlayView.SetY((float)this.Y);
 
-            // Zoomed is set only when both scroll positions are positive; a scroll along only one
-            // axis clears it.
-            if (xPosition > 0 && yPosition > 0)
+            // Zoomed is set when either scroll position is positive, so a scroll along one axis
+            // keeps it.
+            if (xPosition > 0 || yPosition > 0)
             {
                 this.isZoomed = true;
             }

@@ -32,8 +32,10 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
         public static bool operator ==(PushNotificationMessage first, PushNotificationMessage second)
         {
             // The casts to object make these null checks compare references instead of calling
-            // this operator again. The result is false whenever either side is null, even when
-            // both are.
+            // this operator again. Two nulls are equal; otherwise the result is false whenever
+            // either side is null.
+            if ((object)first == (object)second)
+                return true;
             if ((object)second != null)
                 if ((object)first != null)
                     if ((first.MessageType == second.MessageType) &&

@@ -204,6 +204,11 @@ namespace Android.Widget
 		public AdapterView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 
+		/// <summary>
+		/// Every item is a child and nothing scrolls, so the first item is always the first shown.
+		/// </summary>
+		public int FirstVisiblePosition => 0;
+
 		public IListAdapter Adapter {
 			get { return adapter; }
 			set {

@@ -111,7 +111,7 @@ namespace TorritixPrintStand.Tests
 			Assert.True (sent == later (0.9, "101"));
 			Assert.True (sent != later (-1, "101"));
 			Assert.True (sent != later (0, "102"));
-			Assert.False ((PushNotificationMessage)null == null);
+			Assert.True ((PushNotificationMessage)null == null);
 		}
 	}
 }

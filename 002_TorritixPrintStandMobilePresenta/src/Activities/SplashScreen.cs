@@ -61,12 +61,13 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
 				InitApp ();
 			}catch(Exception ex)
 			{
-				Toast.MakeText (this, ex.Message, ToastLength.Long).Show ();
+				// Without the services there is nothing to load: the alert closes the app.
+				ConfirmCloseDialog (ex.Message);
+				return Task.CompletedTask;
 			}
 			#pragma warning disable 4014
 			// The model's BootStrap runs on a worker thread, so status events arrive off the UI
-			// thread and OnStatusChanged marshals them back. If InitApp threw before assigning
-			// model, this call fails inside the task rather than on the UI thread.
+			// thread and OnStatusChanged marshals them back.
 			return Task.Factory.StartNew(()=>model.BootStrap());
 		}
 
@@ -378,7 +379,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
 				+this.Resources.GetString (Resource.String.NotificationIssue)+ " " + desc + " " + this.Resources.GetString (Resource.String.Available);
 			notification.SetLatestEventInfo(this,title,
 				desc, 
-				PendingIntent.GetActivity(this, 0, uiIntent, PendingIntentFlags.CancelCurrent));
+				PendingIntent.GetActivity(this, id, uiIntent, PendingIntentFlags.CancelCurrent));
 			notificationManager.Notify (id, notification);
 			id++;
 		}
