@@ -45,8 +45,7 @@ namespace Torritix.PrintStand.Mobile.Domain.Shared
 		/// </summary>
 		public T ExtractData<T>()
 		{
-			string dataString = DataString;
-			return JsonConvert.DeserializeObject<T> (dataString);
+			return JsonConvert.DeserializeObject<T> (DataString);
 		}
 	}
 

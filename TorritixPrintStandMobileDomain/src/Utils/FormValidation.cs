@@ -13,9 +13,7 @@ namespace Torritix.PrintStand.Mobile.Domain.Utils
 
 			var regex = new Regex (pattern);
 
-			var isValidEmail = regex.IsMatch (email);
-
-			return isValidEmail;
+			return regex.IsMatch (email);
 		}
 	}
 }

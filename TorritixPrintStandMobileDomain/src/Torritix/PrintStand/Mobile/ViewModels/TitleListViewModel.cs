@@ -111,12 +111,12 @@ namespace Torritix.PrintStand.Mobile.ViewModels
 			// gives Medium, 10 or fewer gives Big, except that an active filter turns Big into
 			// Medium.
 			var isBig = items.Count > 20;
-			var isMM = !isBig && items.Count > 10;
-			var isSmall = !isMM && !isBig;
+			var isMedium = !isBig && items.Count > 10;
+			var isSmall = !isMedium && !isBig;
 
 			if (filterOn && isSmall) return TitleGridCellType.Medium;
 			if (isBig) return TitleGridCellType.Small;
-			if (isMM) return TitleGridCellType.Medium;
+			if (isMedium) return TitleGridCellType.Medium;
 			return TitleGridCellType.Big;
 		}
 
