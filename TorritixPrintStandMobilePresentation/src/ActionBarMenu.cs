@@ -5,7 +5,7 @@ using Android.Views;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// The action bar's menu: search, share and the options menu items.

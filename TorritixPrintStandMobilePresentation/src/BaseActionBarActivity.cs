@@ -7,12 +7,12 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Torritix.PrintStand.Mobile.Domain;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.Services.Utils;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// A screen with the app's action bar: a home button, a title and the options menu, whose

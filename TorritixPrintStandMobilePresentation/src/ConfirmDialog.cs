@@ -3,7 +3,7 @@ using Android.App;
 using Android.OS;
 using Android.Support.V4.App;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// A question with OK and, when it has a cancel text or action, Cancel.

@@ -1,4 +1,4 @@
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// Keys of push messages: those of a GCM message, those kept in the settings, and the action

@@ -4,7 +4,7 @@ using Android.OS;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// An issue's contents, downloaded first when missing; picking an entry opens the issue at its
@@ -62,7 +62,7 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 	}
 }
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// One issue in full, in its IssueView.

@@ -8,7 +8,7 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// A cover image with a progress view shown while it loads, and a triangle with a text marking

@@ -5,6 +5,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 }

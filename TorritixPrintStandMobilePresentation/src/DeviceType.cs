@@ -1,4 +1,4 @@
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// The numeric values match the nominal screen size in inches; a phone is 1.

@@ -7,7 +7,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	public static class Extensions
 	{

@@ -15,7 +15,7 @@ using Torritix.PrintStand.Mobile.ViewModels;
 using Java.Interop;
 using Android.Support.V4.View;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 
 	/// <summary>

@@ -1,6 +1,6 @@
 using Torritix.PrintStand.Mobile.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// Implemented by components that expose the shared service factory.

@@ -1,6 +1,6 @@
 using Torritix.PrintStand.Mobile.Domain;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// Item shown in a grid and bound to a view model.

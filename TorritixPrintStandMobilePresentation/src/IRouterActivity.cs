@@ -1,7 +1,7 @@
 using Android.Support.V4.App;
 using Torritix.PrintStand.Mobile.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// Activity that can reach the router, string resources and its own FragmentActivity.

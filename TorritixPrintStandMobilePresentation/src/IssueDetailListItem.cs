@@ -20,7 +20,7 @@ using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.ViewModels;
 using Android.Support.V4.App;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	[Android.Runtime.Register ("torritix.printstand.mobile.presentation.IssueDetailListItem")]
 	public class IssueDetailListItem : LinearLayout

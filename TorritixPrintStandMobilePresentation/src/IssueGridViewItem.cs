@@ -1,4 +1,4 @@
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
     using Android.Content;
     using Android.Graphics;

@@ -23,7 +23,7 @@ using Torritix.PrintStand.Mobile.ViewModels;
 using Newtonsoft.Json;
 using ValvoLin.Utilities.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
     /// <summary>
     /// Orientation, screen size and keyboard changes do not recreate the activity;
@@ -213,8 +213,8 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
         {
             thumbsScroller = (Torritix.PrintStand.Mobile.Controls.ThumbnailsSlider)this.SupportFragmentManager.FindFragmentById(Resource.Id.fragment_thumbs_slider);
 
-            var adapter = new PresentationSolbeRel.Adapters.DocumentThumbnailsAdapter(this, model, PresentationSolbeRel.Adapters.ThumbnailsImageSizeType.ExtraLarge);
-            adapter.SetImageSize(PresentationSolbeRel.Adapters.ThumbnailsImageSizeType.ExtraLarge);
+            var adapter = new Presentation.Adapters.DocumentThumbnailsAdapter(this, model, Presentation.Adapters.ThumbnailsImageSizeType.ExtraLarge);
+            adapter.SetImageSize(Presentation.Adapters.ThumbnailsImageSizeType.ExtraLarge);
             
             thumbsScroller.Adapter = adapter;
             thumbsScroller.PageChange += ThumbsScrollerPageChange;
@@ -750,11 +750,11 @@ namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
 
                 this.tocSlider.ApplyStyle();
                 this.thumbsScroller.UseSeekBar = !this.IsLandscape();
-                PresentationSolbeRel.Adapters.ThumbnailsImageSizeType size = this.IsLandscape() ?
-                    PresentationSolbeRel.Adapters.ThumbnailsImageSizeType.Small :
-                    PresentationSolbeRel.Adapters.ThumbnailsImageSizeType.ExtraSmall;
-                PresentationSolbeRel.Adapters.DocumentThumbnailsAdapter adapter =
-                    this.thumbsScroller.Adapter as PresentationSolbeRel.Adapters.DocumentThumbnailsAdapter;
+                Presentation.Adapters.ThumbnailsImageSizeType size = this.IsLandscape() ?
+                    Presentation.Adapters.ThumbnailsImageSizeType.Small :
+                    Presentation.Adapters.ThumbnailsImageSizeType.ExtraSmall;
+                Presentation.Adapters.DocumentThumbnailsAdapter adapter =
+                    this.thumbsScroller.Adapter as Presentation.Adapters.DocumentThumbnailsAdapter;
                 // The image size changes with orientation, so the adapter is notified and set
                 // again to redraw the thumbnails.
                 adapter.SetImageSize(size);

@@ -14,7 +14,7 @@ using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using ValvoLin.Utilities.Services;
  
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
     [Activity(Label = "IssuesGridActivity", Theme = "@style/TorriTix.Theme.Light", ScreenOrientation = ScreenOrientation.Portrait)]
     public class IssuesGridActivity : ModelBaseActionBarActivity<IssueGridViewModel>, IMWNavigationPage

@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Widget;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// The grid's tiles: an IssueGridViewItem for each issue the model shows.

@@ -1,7 +1,7 @@
 using System;
 using Android.Content;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	public enum PdfLinkTypes
 	{

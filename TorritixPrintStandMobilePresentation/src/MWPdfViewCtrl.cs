@@ -8,7 +8,7 @@ using pdftron.PDF.Tools;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	public class LinkActionEventArgs : EventArgs
 	{

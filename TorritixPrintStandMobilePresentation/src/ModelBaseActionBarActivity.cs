@@ -2,7 +2,7 @@ using Android.OS;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	public abstract class ModelBaseActionBarActivity<T> : BaseActionBarActivity where T : IViewModel
 	{

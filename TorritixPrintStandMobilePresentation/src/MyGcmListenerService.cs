@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Util;
 using Android.Widget;
 using Torritix.PrintStand.Mobile.Services.Utils;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+using Torritix.PrintStand.Mobile.Presentation.Activities;
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 }

@@ -8,6 +8,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 }

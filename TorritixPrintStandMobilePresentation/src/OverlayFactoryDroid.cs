@@ -11,12 +11,12 @@ using Java.Lang;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Domain.Annotations;
 using Torritix.PrintStand.Mobile.Domain.Shared;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils;
+using Torritix.PrintStand.Mobile.Presentation.Utils;
 using Newtonsoft.Json;
 using pdftronprivate.PDF.Tools;
 using static Android.Views.View;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 
 {
     /// <summary>

@@ -7,7 +7,7 @@ using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Services;
 using Xamarin.InAppBilling;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// Buys and restores issues through Play billing.

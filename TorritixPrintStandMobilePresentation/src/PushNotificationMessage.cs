@@ -1,6 +1,6 @@
 using System;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
     /// <summary>
     /// Objects of this class are the model for the objects that

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Torritix.PrintStand.Mobile.Domain;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// The activity of each screen; the activity reads its view model from the router.

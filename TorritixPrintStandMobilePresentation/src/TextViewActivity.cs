@@ -9,10 +9,10 @@ using Android.Webkit;
 using Newtonsoft.Json;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Domain.Themes.TextViewStyles;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 using Torritix.PrintStand.Mobile.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	/// <summary>
 	/// The article text of an issue's page, from the content server, in a reading style; the menu

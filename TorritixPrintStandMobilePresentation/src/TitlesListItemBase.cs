@@ -9,7 +9,7 @@ using Torritix.PrintStand.Mobile.Domain;
 using Android.Support.V4.App;
 using Torritix.PrintStand.Mobile.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {	
 	public abstract class TitlesListItemBase : LinearLayout,IRouterActivity
 	{

@@ -10,7 +10,7 @@ using Android.Widget;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	[Register("torritix.printstand.mobile.presentation.TitlesListItemSmall")]
 	public class TitlesListItemSmall : TitlesListItemBase

@@ -7,7 +7,7 @@ using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	public class SelectedTocEventArgs : EventArgs
 	{

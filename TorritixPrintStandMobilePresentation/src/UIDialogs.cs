@@ -2,7 +2,7 @@ using System;
 using Torritix.PrintStand.Mobile.ViewModels;
 using static Torritix.PrintStand.Mobile.Localisation;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel
+namespace Torritix.PrintStand.Mobile.Presentation
 {
 	public static class UIDialogs
 	{

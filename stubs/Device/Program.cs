@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 
 namespace StandIn
 {

@@ -4,7 +4,7 @@ using System.Net.Http;
 using System.Threading;
 using Android.Views;
 using StandIn;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 using Xunit;
 
 namespace TorritixPrintStand.Tests

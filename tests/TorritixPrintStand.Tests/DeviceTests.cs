@@ -49,7 +49,7 @@ namespace TorritixPrintStand.Tests
 			settings.Commit ();
 			Assert.True (settings.OfflineMode);
 
-			StandIn.Device.Boot (dir, typeof (Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities.SplashScreen).Assembly);
+			StandIn.Device.Boot (dir, typeof (Torritix.PrintStand.Mobile.Presentation.Activities.SplashScreen).Assembly);
 			var restarted = new ApplicationSettingsService ();
 			Assert.False (restarted.DownloadIssueOnWifi);
 			Assert.True (restarted.OfflineMode);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.ViewModels;
 using Xunit;

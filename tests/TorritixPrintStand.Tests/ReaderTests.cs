@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using StandIn;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.ViewModels;
 using Xunit;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using StandIn;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 using Torritix.PrintStand.Mobile.Services;
 using Xamarin.InAppBilling;
 using Xunit;

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using StandIn;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.ViewModels;
 using Xunit;

@@ -3,8 +3,8 @@ using System.IO;
 using Android.App;
 using Newtonsoft.Json.Linq;
 using StandIn;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 using Torritix.PrintStand.Mobile.Services;
 using Xunit;
 

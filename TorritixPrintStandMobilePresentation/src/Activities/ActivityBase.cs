@@ -7,10 +7,10 @@ using Android.Widget;
 using Android.Content;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.Domain;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils;
+using Torritix.PrintStand.Mobile.Presentation.Utils;
 using Android.Content.PM;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
+namespace Torritix.PrintStand.Mobile.Presentation.Activities
 {
 	public class ActivityBase : AppCompatActivity
 	{

@@ -4,7 +4,7 @@ using Android.Support.V4.App;
 using Android.Content.PM;
 using Android.Content;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
+namespace Torritix.PrintStand.Mobile.Presentation.Activities
 {
 	/// <summary>
 	/// Flags for the two permissions that start-up requires.

@@ -16,8 +16,8 @@ using Android.Views.Animations;
 using Android.Widget;
 using Torritix.PrintStand.Mobile.Domain;
 using Torritix.PrintStand.Mobile.Services;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Adapters;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils;
+using Torritix.PrintStand.Mobile.Presentation.Adapters;
+using Torritix.PrintStand.Mobile.Presentation.Utils;
 using Torritix.PrintStand.Mobile.Services.Utils;
 using Torritix.PrintStand.Mobile.ViewModels;
 using pdftron;
@@ -29,11 +29,11 @@ using Orientation = Android.Content.Res.Orientation;
 using Android.Runtime;
 using Xamarin.InAppBilling;
 using ToolManager = pdftron.PDF.Tools.ToolManager;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 using US.Feras.Ecogallery;
 using Uri = Android.Net.Uri;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
+namespace Torritix.PrintStand.Mobile.Presentation.Activities
 {
     /// <summary>
     /// Declaring orientation, keyboard and screen-size changes here keeps the activity alive on

@@ -4,7 +4,7 @@ using Android.Gms.Gcm;
 using Android.Gms.Iid;
 using Torritix.PrintStand.Mobile.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
+namespace Torritix.PrintStand.Mobile.Presentation.Activities
 {
 	/// <summary>
 	/// Registers the device for push messages and keeps the token in the settings.

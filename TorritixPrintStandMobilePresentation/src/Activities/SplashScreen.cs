@@ -10,13 +10,13 @@ using Android.OS;
 using Android.Widget;
 using GCM.Client;
 using Torritix.PrintStand.Mobile.Domain;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils;
+using Torritix.PrintStand.Mobile.Presentation.Utils;
 using Torritix.PrintStand.Mobile.Services;
 using Torritix.PrintStand.Mobile.Services.Utils;
 using Torritix.PrintStand.Mobile.ViewModels;
 using SQLite;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities
+namespace Torritix.PrintStand.Mobile.Presentation.Activities
 {
 
 	public class DUser

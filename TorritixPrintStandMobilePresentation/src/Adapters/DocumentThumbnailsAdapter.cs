@@ -4,7 +4,7 @@ using Android.Widget;
 using pdftron.PDF;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Adapters
+namespace Torritix.PrintStand.Mobile.Presentation.Adapters
 {
 	/// <summary>
 	/// A thumbnail for each page of the model's document, at the set size.

@@ -7,12 +7,12 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Torritix.PrintStand.Mobile.Domain;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils;
+using Torritix.PrintStand.Mobile.Presentation;
+using Torritix.PrintStand.Mobile.Presentation.Utils;
 using Torritix.PrintStand.Mobile.Services.Utils;
 using Torritix.PrintStand.Mobile.ViewModels;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Adapters
+namespace Torritix.PrintStand.Mobile.Presentation.Adapters
 {
 	/// <summary>
 	/// The numeric values are size factors and are not contiguous, so do not renumber them.

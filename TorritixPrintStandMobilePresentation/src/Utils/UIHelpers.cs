@@ -2,10 +2,10 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Widget;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel.Activities;
+using Torritix.PrintStand.Mobile.Presentation.Activities;
 using Torritix.PrintStand.Mobile.Services;
 
-namespace Torritix.PrintStand.Mobile.PresentationSolbeRel.Utils
+namespace Torritix.PrintStand.Mobile.Presentation.Utils
 {
 	public static class UIHelpers
 	{

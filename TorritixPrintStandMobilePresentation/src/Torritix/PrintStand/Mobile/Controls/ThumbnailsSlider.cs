@@ -3,7 +3,7 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 
 namespace Torritix.PrintStand.Mobile.Controls
 {

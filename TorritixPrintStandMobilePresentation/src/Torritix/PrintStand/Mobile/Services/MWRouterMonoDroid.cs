@@ -2,7 +2,7 @@ using System.Linq;
 using Android.App;
 using Android.Support.V4.App;
 using Torritix.PrintStand.Mobile.Domain;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 
 namespace Torritix.PrintStand.Mobile.Services
 {

@@ -1,5 +1,5 @@
 using Android.Content;
-using Torritix.PrintStand.Mobile.PresentationSolbeRel;
+using Torritix.PrintStand.Mobile.Presentation;
 
 namespace Torritix.PrintStand.Mobile.Services.Utils
 {
