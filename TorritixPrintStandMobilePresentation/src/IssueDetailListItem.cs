@@ -499,7 +499,7 @@ namespace Torritix.PrintStand.Mobile.Presentation
 
 		private void OnCoverImageClick(object sender, EventArgs e)
 		{
-            // Tapping the cover opens the issue only when the host activity is IssueGridViewList.
+            // Tapping the cover opens the issue only when the host activity is IssuesGridActivity.
             // On other screens the tap does nothing.
             if (Activity is IssuesGridActivity) {
 				OpenIssue();
@@ -705,14 +705,14 @@ namespace Torritix.PrintStand.Mobile.Presentation
 		}
 		void SetStyle()
 		{
-            var color = model.IsTocEnabled ? model.Style.TextButtonColorActive : model.Style.TextButtonColorInactive;
+            var tocColor = model.IsTocEnabled ? model.Style.TextButtonColorActive : model.Style.TextButtonColorInactive;
 			itemsHolder.Toc.TriangleColor = model.Style.TriangleColorActive.ToColor();
-            itemsHolder.Toc.SetTextColor (color.ToColor());
+            itemsHolder.Toc.SetTextColor (tocColor.ToColor());
 
 
-            var color2 = model.IsPreviewEnabled ? model.Style.TextButtonColorActive : model.Style.TextButtonColorInactive;
+            var previewColor = model.IsPreviewEnabled ? model.Style.TextButtonColorActive : model.Style.TextButtonColorInactive;
             itemsHolder.Preview.TriangleColor = model.Style.TriangleColorActive.ToColor();
-            itemsHolder.Preview.SetTextColor (color2.ToColor());
+            itemsHolder.Preview.SetTextColor (previewColor.ToColor());
 
 				if (itemsHolder.More != null)
 				{

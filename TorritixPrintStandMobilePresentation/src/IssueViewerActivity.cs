@@ -40,8 +40,8 @@ namespace Torritix.PrintStand.Mobile.Presentation
         TocSlider tocSlider;
         BookmarkDrawable bookmarkIcon;
         List<Annotation> annots;
-        double widthInDp;
-        double heightInDp;
+        double widthInPixels;
+        double heightInPixels;
         double initZoom;
         int statusCounter;
         int oldstatusCounter;
@@ -49,7 +49,7 @@ namespace Torritix.PrintStand.Mobile.Presentation
         private List<OverlayFactoryDroid> overlays;
         private int overlayLoads;
         private RelativeLayout overlaysContainer;
-        private bool Orientation;
+        private bool isLandscape;
         private VideoPlayer videoPlayer;
 
         public IssueViewerActivity()
@@ -139,7 +139,7 @@ namespace Torritix.PrintStand.Mobile.Presentation
         {
             // The text view loads online, so it opens only when the device reports a connection;
             // otherwise an alert is shown.
-            if (((IService) model.Factory.Device).IsOnline) {
+            if (model.Factory.Device.IsOnline) {
                 Intent intent = new Intent(this, typeof(TextViewActivity));
                 intent.PutExtra("IssueId", model.Issue.Id);
                 intent.PutExtra("CurrentPage", model.CurrentPage);
@@ -383,7 +383,7 @@ namespace Torritix.PrintStand.Mobile.Presentation
         }
         private void OnPageTapped(object sender, EventArgs e)
         {
-            var foundOverlay = GetTappedOverlay((EventArgs)e);
+            var foundOverlay = GetTappedOverlay(e);
             if (foundOverlay != null) {
                 if (foundOverlay._annotation.Type == OverlayType.Link.ToString()) {
                     OpenLinkFromOverlay(foundOverlay._annotation);
@@ -502,8 +502,8 @@ namespace Torritix.PrintStand.Mobile.Presentation
                 statusCounter = 3;
                 this.model.ChangePage(pdfViewControl, args.To);
                 this.ShowTopAndBottomMenu(false);
-                // Orientation is the landscape flag saved by AddOverlays.
-                if (Orientation)
+                // isLandscape is the landscape flag saved by AddOverlays.
+                if (isLandscape)
                 { 
 
                     // In landscape two pages share one overlay load, so it is skipped when paging
@@ -555,9 +555,9 @@ namespace Torritix.PrintStand.Mobile.Presentation
 
             var pageNum = this.annots?.FirstOrDefault()?.Page ?? pageNumber;
             
-            Orientation = this.IsLandscape();
+            isLandscape = this.IsLandscape();
 
-            if (Orientation)
+            if (isLandscape)
             {
                 List<Annotation> secondPageAnnotations = new List<Annotation>();
                 //Check for annotations on another page if orientation is landscape
@@ -583,8 +583,8 @@ namespace Torritix.PrintStand.Mobile.Presentation
             {
               
                 DisplayMetrics m = this.Resources.DisplayMetrics;
-                widthInDp = m.WidthPixels;
-                heightInDp = m.HeightPixels;
+                widthInPixels = m.WidthPixels;
+                heightInPixels = m.HeightPixels;
                 // Each overlay is given the control's current spacing, zoom and canvas size, so it
                 // can place itself in screen pixels.
                 overlays = annots.ConvertAll(comp => new OverlayFactoryDroid(this.ApplicationContext, comp,

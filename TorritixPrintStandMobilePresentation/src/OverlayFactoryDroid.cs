@@ -436,8 +436,6 @@ namespace Torritix.PrintStand.Mobile.Presentation
         {
             if (sender != null)
             {
-                // The cast result is never used; only a non-null sender matters.
-                ScrollView scrolling = sender as ScrollView;
                 // Example: screen width 1080 on page 3 gives 2160; in landscape, (2160 + 1080) / 2
                 // gives 1620.
                 double offset = screenWidth * (page - 1);
@@ -471,8 +469,8 @@ namespace Torritix.PrintStand.Mobile.Presentation
         {
             if (e != null)
             {
-                var isSingleTap = (e as ToolManager.SingleTapConfirmedEventArgs);
-                if (isSingleTap == null)
+                var singleTap = (e as ToolManager.SingleTapConfirmedEventArgs);
+                if (singleTap == null)
                 {
                     // Any non-single-tap args are taken as touch args; other EventArgs types make
                     // the cast null, and the property access then throws.
@@ -487,8 +485,8 @@ namespace Torritix.PrintStand.Mobile.Presentation
                     return tapX >= X && tapX <= X + Width && tapY >= Y && tapY <= Y + Height;
                 }
 
-                float tapX2 = isSingleTap.P0.RawX;
-                var tapY2 = isSingleTap.P0.RawY;
+                float tapX2 = singleTap.P0.RawX;
+                var tapY2 = singleTap.P0.RawY;
 
                 return tapX2 >= X && tapX2 <= X + Width && tapY2 >= Y && tapY2 <= Y + Height;
             }

@@ -339,7 +339,7 @@ namespace Torritix.PrintStand.Mobile.Presentation.Activities
             // Tablets, and 320 dpi phones in portrait, get extra-large thumbnails. Other landscape
             // phones get large (320 dpi) or small, and other portrait phones get extra-large. The
             // landscape layout params are built but never assigned to a view.
-            if (!State.isPhone || ((int)this.Resources.DisplayMetrics.DensityDpi == 320 && !this.Resources.Configuration.Orientation.Equals(Orientation.Landscape)))
+            if (!State.isPhone || (this.Resources.DisplayMetrics.DensityDpi == DisplayMetricsDensity.Xhigh && !this.Resources.Configuration.Orientation.Equals(Orientation.Landscape)))
             {
                 adapter.SetImageSize(ThumbnailsImageSizeType.ExtraLarge);
                 galeryThumbnails.Adapter = adapter;
@@ -348,7 +348,7 @@ namespace Torritix.PrintStand.Mobile.Presentation.Activities
             {
                 var thumbnailLayout = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, 
                     UIExtensions.ConvertToPixels(this, 49));
-                if ((int)this.Resources.DisplayMetrics.DensityDpi == 320)
+                if (this.Resources.DisplayMetrics.DensityDpi == DisplayMetricsDensity.Xhigh)
                 {
                     thumbnailLayout.AddRule(LayoutRules.AlignParentRight);
 
@@ -518,7 +518,7 @@ namespace Torritix.PrintStand.Mobile.Presentation.Activities
             if (setRenderedCache == false)
             {
                 // Set higher percentage of allowed_max memory on higher resolution devices.
-                if ((int)this.Resources.DisplayMetrics.DensityDpi == 320)
+                if (this.Resources.DisplayMetrics.DensityDpi == DisplayMetricsDensity.Xhigh)
                 {
                     _viewer.SetRenderedContentCacheSize ((long)(allowed_max * 0.6));
                 }
@@ -613,7 +613,7 @@ namespace Torritix.PrintStand.Mobile.Presentation.Activities
         private void VideoClicked(string videoId)
         {
             string videoPath = Factory.Storage.GetVideoPath(model.Issue, videoId);
-            if (System.IO.File.Exists(videoPath.ToString()))
+            if (System.IO.File.Exists(videoPath))
             {
                 videoView = FindViewById<VideoView>(Resource.Id.videoView);
                 videoView.Visibility = ViewStates.Visible;

@@ -189,14 +189,14 @@ namespace Torritix.PrintStand.Mobile.Presentation.Activities
 						MWNavItem navItem = null;
 						if(model.IsMultiTitleApp)
 						{
-							var initIssue = new TitleListViewModel (Factory);
-							navItem = new MWNavItem (Screens.TitleList, initIssue);
+							var initModel = new TitleListViewModel (Factory);
+							navItem = new MWNavItem (Screens.TitleList, initModel);
 							AppRouter.GoTo (navItem, false, this);
 						}
 						else
 						{
-							var initIssue = ViewModelFactory.IssueGridViewModelForTitle (model.FirstTitle);
-							navItem = new MWNavItem (Screens.IssuesGrid, initIssue);
+							var initModel = ViewModelFactory.IssueGridViewModelForTitle (model.FirstTitle);
+							navItem = new MWNavItem (Screens.IssuesGrid, initModel);
 							AppRouter.GoTo (navItem, false, this);
 						}					
 					}
@@ -292,8 +292,7 @@ namespace Torritix.PrintStand.Mobile.Presentation.Activities
 
 		bool HasPermission(string permission)
 		{
-			var locationPermission = this.CheckSelfPermission (permission);
-			return locationPermission == Permission.Granted;
+			return this.CheckSelfPermission (permission) == Permission.Granted;
 		}
 	}
 
